@@ -1,0 +1,989 @@
+using System;
+using System.Drawing;
+using System.Collections;
+using System.ComponentModel;
+using System.Windows.Forms;
+using System.Drawing.Drawing2D;
+using System.Xml;
+using System.Resources;
+
+using brisaRix;
+using pelsaVel;
+using evneMex;
+using zalbeTix;
+using callaRelCalc;
+
+using KpHoraryAnalysis;
+
+namespace KpHorary
+{
+	public partial class KpHoraryForm : Form
+	{
+		#region Main Methods 
+		// Main Methods ------------------
+
+		private void	UpdateEventList()
+		{
+			ArrayList		list = null;
+			IEnumerator		myEnum;
+			string			eName;
+
+			eName = null;
+			myEnum = null;
+			list = pKpHoraryAnalysis.GetEventNamesList();
+			bpEventName.Items.Clear();
+			if (list != null)
+			{
+				for (myEnum = list.GetEnumerator(); myEnum.MoveNext(); )
+				{
+					eName = (string)myEnum.Current;
+					bpEventName.Items.Add(eName);
+				}
+			}
+			else
+			{
+				// With no event list, a single default entry keeps the selector usable.
+				bpEventName.Items.Add("00. Default");
+			}
+
+			if (bpEventName.Items.Count > 0)
+			{
+				bpEventName.SelectedIndex = 0;
+			}
+			// eventId is reset to 0 to match the first item selected above.
+			eventId = 0;
+
+			list = pKpHoraryAnalysis.GetUserEventNamesList();
+			bpEditEventList.Items.Clear();
+			if (list != null)
+			{
+				for (myEnum = list.GetEnumerator(); myEnum.MoveNext(); )
+				{
+					eName = (string)myEnum.Current;
+					bpEditEventList.Items.Add(eName);
+				}
+
+				// The edit list gets a selection only when user events exist.
+				if (bpEditEventList.Items.Count > 0)
+				{
+					bpEditEventList.SelectedIndex = 0;
+				}
+			}
+		}
+
+		#endregion
+
+		private void bpDataPlaceList_SelectedIndexChanged(object sender,
+			EventArgs e)
+		{
+
+		}
+
+		private void kpOptionsChartStyle_SelectedIndexChanged(
+			object sender,
+			EventArgs e)
+		{
+			chartStyle = bpOptionsChartStyle.SelectedIndex;
+			bpResultsChart.Refresh();
+			// Settings are updated in memory only; they are written when settings are saved.
+			pBaseSettings.chartStyle = chartStyle;
+			return;
+		}
+
+		private void bpResultsChart_Paint(object sender, PaintEventArgs e)
+		{
+			Graphics	g = null;
+			Rectangle	r;
+
+			g = e.Graphics;
+			r = bpResultsChart.ClientRectangle;
+
+			// The style decides which drawing object paints the chart; the transit chart follows
+			// the same setting.
+			if (chartStyle == eObject.CHART_STYLE_SOUTH)
+			{
+				pChartSI.Draw(g, r);
+			} else {
+				pChartNI.Draw(g, r);
+			}
+		}
+
+		private void bpResultsPrint_Click(object sender, EventArgs e)
+		{
+			PrintHoraryMain	pHoraryMain;
+
+			pHoraryMain = new PrintHoraryMain();
+			// eventId and the chart style are read fresh from the controls, so printing follows
+			// what is on screen.
+			eventId = bpEventName.SelectedIndex;
+			int	chartStyle;
+			chartStyle = bpOptionsChartStyle.SelectedIndex;
+			pHoraryMain.PrintChart(pChart, eventId, pKphAnalysis, chartStyle);
+			SaveChartViewAsBitmap(bpResultsChart, "KPH", 
+				"HoraryChart_si");
+			SaveChartViewAsBitmap(bpTransitChart, "Transit", 
+				"TransitChart_si");
+			SaveGridViewAsBitmap(bpResultsTabAnalysisAnalysis, "KPH",
+				"ResultsAnalysis");
+			SaveGridViewAsBitmap(bpResultsSgnfView, "KPH",
+				"ResultsSgnf");
+		}
+
+		private void bpNotesPopupMenu_Opening(object sender, CancelEventArgs e)
+		{
+			IDataObject data;
+
+			// Assesses the state of the clipboard and the RichTextBox
+			// to determine which menu items should be enabled.
+			data = Clipboard.GetDataObject();
+			// Paste is enabled only for text on the clipboard, so a bitmap alone leaves it
+			// disabled.
+			NotesMenuPaste.Enabled = data.GetDataPresent(DataFormats.Text);
+
+			if (bpRtfNotes.SelectionLength == 0)
+			{
+				NotesMenuCut.Enabled = false;
+				NotesMenuCopy.Enabled = false;
+			}
+			else
+			{
+				NotesMenuCut.Enabled = true;
+				NotesMenuCopy.Enabled = true;
+			}
+			// The date/time paste entry is enabled whatever the clipboard holds.
+			NotesMenuPasteDTPE.Enabled = true;
+		}
+
+		private void NotesMenuCopy_Click(object sender, EventArgs e)
+		{
+			bpRtfNotes.Copy();
+		}
+
+		private void NotesMenuCut_Click(object sender, EventArgs e)
+		{
+			bpRtfNotes.Cut();
+		}
+
+		private void NotesMenuPaste_Click(object sender, EventArgs e)
+		{
+			bpRtfNotes.Paste();
+		}
+
+		private void PasteChartViewAsBitmap(Label ctrl, string typeName)
+		{
+
+			// Create a bitmap the size of the Label View.
+			Graphics					grfx;
+			Bitmap						bmp;
+			DataFormats.Format			fmt;
+			Rectangle	rect1, rect2;
+
+			grfx	= null;
+			bmp		= null;
+			fmt		= null;
+
+			bpDefStatus.Text = bpCustName.Text + "    " + typeName +
+				"      Question:" + bpKphQuestion.Text;
+
+			Size sz1 = bpDefStatus.Size;
+			grfx = ctrl.CreateGraphics();
+
+			// Create bitmap
+			bmp = new Bitmap(ctrl.ClientSize.Width,
+				ctrl.ClientSize.Height + sz1.Height, grfx);
+
+			// The bitmap is the control plus the status strip on top. A 400x300 control with a
+			// 600x20 status label gives a 400x320 bitmap, with the status clipped to 400x20 and
+			// the control drawn from y=20.
+			rect1 = new Rectangle(0, 0, Math.Min(ctrl.ClientSize.Width, sz1.Width), 
+				sz1.Height);
+			bpDefStatus.DrawToBitmap(bmp, rect1);
+
+			rect2 = new Rectangle(0, sz1.Height, ctrl.ClientSize.Width,
+				ctrl.ClientSize.Height);
+
+			ctrl.DrawToBitmap(bmp, rect2);
+			// This replaces whatever the user had on the clipboard with the bitmap.
+			Clipboard.Clear();
+			Clipboard.SetDataObject(bmp);
+
+			fmt = DataFormats.GetFormat(DataFormats.Bitmap);
+			// Pastes only when the notes box accepts bitmap format; otherwise the image stays on
+			// the clipboard only.
+			if (bpRtfNotes.CanPaste(fmt))
+			{
+				bpRtfNotes.Paste(fmt);
+			}
+		}
+
+		private void PasteGridViewAsBitmap(DataGridView ctrl, string typeName )
+		{
+
+			// Create a bitmap the size of the Grid View.
+			Graphics					grfx;
+			Bitmap						bmp;
+			DataFormats.Format			fmt;
+			Rectangle	rect1, rect2;
+			Size sizeOrg, sizeNew;
+
+			grfx	= null;
+			bmp		= null;
+			fmt		= null;
+
+			bpDefStatus.Text = bpCustName.Text + "    " + typeName +
+				"      Question:" + bpKphQuestion.Text;
+
+			Size sz1 = bpDefStatus.Size;
+			sizeOrg = ctrl.Size;
+			// The grid is grown to its preferred size so all rows and columns appear in the
+			// capture. Width never shrinks below the current one; here the height follows the
+			// preferred size.
+			sizeNew = ctrl.PreferredSize;
+			if ( ctrl.Size.Width > sizeNew.Width)
+			{
+				sizeNew.Width = ctrl.Size.Width;
+			}
+			ctrl.Size = sizeNew;
+			grfx = ctrl.CreateGraphics();
+
+			// Create bitmap
+			bmp = new Bitmap(ctrl.ClientSize.Width,
+				ctrl.ClientSize.Height + sz1.Height, grfx);
+
+			rect1 = new Rectangle(0, 0, Math.Min(ctrl.ClientSize.Width, sz1.Width), 
+				sz1.Height);
+			bpDefStatus.DrawToBitmap(bmp, rect1);
+
+			rect2 = new Rectangle(0, sz1.Height, ctrl.ClientSize.Width,
+				ctrl.ClientSize.Height);
+
+			ctrl.DrawToBitmap(bmp, rect2);
+			// Restores the on-screen size right after drawing, before any clipboard work.
+			ctrl.Size = sizeOrg;
+
+			Clipboard.Clear();
+			Clipboard.SetDataObject(bmp);
+
+			fmt = DataFormats.GetFormat(DataFormats.Bitmap);
+			if (bpRtfNotes.CanPaste(fmt))
+			{
+				bpRtfNotes.Paste(fmt);
+			}
+		}
+
+		private void NotesMenukphChart_Click(object sender, EventArgs e)
+		{
+			PasteChartViewAsBitmap(bpResultsChart, "KPH");
+		}
+
+		private void NotesMenuTrChart_Click(object sender, EventArgs e)
+		{
+			PasteChartViewAsBitmap(bpTransitChart, "Transit");
+		}
+
+		private void NotesMenuAnalysis_Click(object sender, EventArgs e)
+		{
+			PasteGridViewAsBitmap(bpResultsTabAnalysisAnalysis, "KPH");
+		}
+
+		private void NotesMenuSgnf_Click(object sender, EventArgs e)
+		{
+			PasteGridViewAsBitmap(bpResultsSgnfView, "KPH");
+		}
+
+		private void NotesMenuKphRP_Click(object sender, EventArgs e)
+		{
+			PasteGridViewAsBitmap(bpResultsRPView, "KPH");
+		}
+
+		private void bpSaveCustData_Click(object sender, EventArgs e)
+		{
+			XmlTextWriter	writer;
+			string			fName;
+			string			str;
+			string			rotateStr;
+
+			writer = null;
+			fName = null;
+			str = null;
+			rotateStr = null;
+
+
+			// The default file is the customer name with ".kph", in the Data folder under the
+			// program folder.
+			bpSaveFileDlg.FileName = bpCustName.Text + ".kph";
+			bpSaveFileDlg.InitialDirectory = Application.StartupPath +
+				"\\Data";
+			bpSaveFileDlg.ShowDialog();
+			fName = bpSaveFileDlg.FileName;
+
+			writer = new XmlTextWriter(fName, null);
+			writer.Formatting = Formatting.Indented;
+			writer.WriteStartDocument();
+			writer.WriteStartElement("KPHoraryData");
+			writer.WriteAttributeString("Name", bpCustName.Text);
+			// The numeric format copies ':' literally, giving a zero-padded year:month:day string;
+			// Time and TimeZone below use the same hour:minute:second form.
+			str = bpDate.Value.Year.ToString("0000:") +
+				bpDate.Value.Month.ToString("00:") +
+				bpDate.Value.Day.ToString("00");
+			writer.WriteAttributeString("Date", str);
+			str = bpTime.Value.Hour.ToString("00:") +
+				bpTime.Value.Minute.ToString("00:") +
+				bpTime.Value.Second.ToString("00");
+			writer.WriteAttributeString("Time", str);
+			writer.WriteAttributeString("PlaceName", bpPlaceName.Text);
+			writer.WriteAttributeString("Latitude", bpLatitude.Text);
+			int ii = bpLatDir.SelectedIndex;
+			// Directions are stored as two-digit combo indexes (index 1 is written "01"), so the
+			// order of the combo items is part of the file format.
+			writer.WriteAttributeString("LatitudeDir", ii.ToString("00"));
+			writer.WriteAttributeString("Longitude", bpLongitude.Text);
+			int longDir = bpLongDir.SelectedIndex;
+			writer.WriteAttributeString("LongitudeDir",
+				longDir.ToString("00"));
+			str = bpTimeZone.Value.Hour.ToString("00:") +
+				bpTimeZone.Value.Minute.ToString("00:") +
+				bpTimeZone.Value.Second.ToString("00");
+			writer.WriteAttributeString("TimeZone", str);
+			int tzUT = bpTzUT.SelectedIndex;
+			writer.WriteAttributeString("TimeZoneDir", tzUT.ToString("00"));
+			writer.WriteAttributeString("EventName", 
+				bpEventName.SelectedItem.ToString());
+			writer.WriteAttributeString("Question", bpKphQuestion.Text);
+			decimal kphNumber = bpKphNumber.Value;
+			writer.WriteAttributeString("kphNumber", kphNumber.ToString());
+			int kphMax = bpKphMax.SelectedIndex;
+			writer.WriteAttributeString("kphMax", kphMax.ToString());
+			writer.WriteAttributeString("Relation", bpRelation.Text);
+			int i = bpRotate.SelectedIndex;
+			// Rotate is stored as the settings string for the selected index, not as the index
+			// itself.
+			rotateStr = pBaseSettings.GetRelationRotateString(i);
+			writer.WriteAttributeString("Rotate", rotateStr);
+			writer.WriteEndElement();
+
+			writer.Flush();
+			writer.Close();
+
+			// Drops the last three characters and appends "rtf", so "Ann.kph" gives "Ann.rtf" and
+			// the notes sit beside the data file under the same base name.
+			str = fName.Substring(0, fName.Length - 3) + "rtf";
+			bpRtfNotes.SaveFile(str);
+		}
+
+		private void cCountry_SelectedIndexChanged(object sender, EventArgs e)
+		{
+			pGetPlace.CountryChanged();
+		}
+
+		private void cState_SelectedIndexChanged(object sender, EventArgs e)
+		{
+			pGetPlace.StateChanged();
+		}
+
+		private void cPlace_TextChanged(object sender, EventArgs e)
+		{
+			pGetPlace.PlaceTextChanged();
+		}
+
+		private void cCountryDB_SelectedIndexChanged(object sender,
+			EventArgs e)
+		{
+			pPlaceDB.CountryChanged();
+		}
+
+		private void cAddPlace_Click(object sender, EventArgs e)
+		{
+			pPlaceDB.AddPlace();
+		}
+
+		private void cModifyPlace_Click(object sender, EventArgs e)
+		{
+			pPlaceDB.ModifyPlace();
+		}
+
+		private void cStateDB_SelectedIndexChanged(
+			object sender,
+			EventArgs e)
+		{
+			pPlaceDB.StateChanged();
+		}
+
+		private void cPlaceDB_TextChanged(object sender, EventArgs e)
+		{
+			pPlaceDB.PlaceTextChanged();
+		}
+
+		private void cPlaceListDB_SelectedIndexChanged(
+			object sender,
+			EventArgs e)
+		{
+			pPlaceDB.PlaceListItemChanged();
+		}
+
+		private void cTimeZoneList_SelectedIndexChanged(
+			object sender,
+			EventArgs e)
+		{
+			pPlaceDB.TimeZoneListChanged();
+		}
+
+		private void cSetDefaultPlaceDB_Click(object sender, EventArgs e)
+		{
+			pPlaceDB.UpdateDefaultPlace();
+		}
+
+		private void cDeletePlaceDB_Click(object sender, EventArgs e)
+		{
+			pPlaceDB.DeletePlace();
+		}
+
+		private void cCurDateTime_Click(object sender, EventArgs e)
+		{
+			DateTime curDT = DateTime.Now;
+			bpDate.Value = curDT;
+			bpTime.Value = curDT;
+		}
+
+		private void bpKphMax_SelectedIndexChanged(object sender, EventArgs e)
+		{
+			// Minimum is 0 for a time chart and 1 otherwise. Maximum is 249 for index 0 and 2193
+			// for index 1; any other index leaves Maximum as it was. NumericUpDown pulls its
+			// current value into the new range, so switching to index 0 can lower a chosen number
+			// to 249.
+			int	MIN_RANGE_DAY = 0;
+			int	MIN_RANGE_HOUR = 1;
+			int	MAX_RANGE_60 = 249;
+			int	MAX_RANGE_249 = 2193;
+
+			if (pBaseSettings.bTimeChart )
+			{
+				decimal dd;
+				dd = (decimal)MIN_RANGE_DAY;
+				bpKphNumber.Minimum = dd;
+			}
+			else
+			{
+				decimal aa;
+				aa = (decimal)MIN_RANGE_HOUR;
+				bpKphNumber.Minimum = aa;
+			}
+
+			if ( bpKphMax.SelectedIndex == 0)
+			{
+				decimal	d;
+				d = (decimal)MAX_RANGE_60;
+				bpKphNumber.Maximum = d;
+			}
+			if ( bpKphMax.SelectedIndex == 1)
+			{
+				decimal	d;
+				d = (decimal)MAX_RANGE_249;
+				bpKphNumber.Maximum = d;
+			}
+		}
+
+		private string GetPlanetSgnfListString(ArrayList pList)
+		{
+			string			listStr;
+			byte			prevCh;
+			int				i;
+
+			listStr = "";
+			// Flag for ODD_ONE double in a row
+			byte		ch2;
+
+			// prevCh starts as ODD_ONE, so a leading ODD_ONE writes "--; " just as two ODD_ONE
+			// entries in a row do. Example: {0, 2, ODD_ONE, ODD_ONE, 4} gives "1 3 ; --; 5 ".
+			prevCh = eObject.ODD_ONE;
+			for ( i = 0; i < pList.Count; i++)
+			{
+				ch2 = (byte)(pList[i]);
+				if ( ch2 == eObject.ODD_ONE)
+				{
+					if ( prevCh == eObject.ODD_ONE)
+					{
+						listStr += "--";
+					}
+					listStr += "; ";
+				}
+				else
+				{
+					// Planet numbers are shown 1-based, so stored value 0 prints as "1".
+					int j = ch2 + 1;
+					listStr += j.ToString() + " ";
+				}
+				prevCh = ch2;
+			}
+			return( listStr);
+		}
+
+		private void bpTransitChart_Paint(object sender, PaintEventArgs e)
+		{
+			Graphics	g = null;
+			Rectangle	r;
+
+			g = e.Graphics;
+			r = bpTransitChart.ClientRectangle;
+
+			if (chartStyle == eObject.CHART_STYLE_SOUTH)
+			{
+				pChartSITr.Draw(g, r);
+			} else {
+				pChartNITr.Draw(g, r);
+			}
+		}
+
+		private void UpdateTransit()
+		{;
+		}
+
+		private void bpEventDate_ValueChanged(
+			object sender,
+			EventArgs e)
+		{
+			UpdateTransitChart();
+		}
+
+		private void bpEventTime_ValueChanged(
+			object sender,
+			EventArgs e)
+		{
+			UpdateTransitChart();
+		}
+
+		private void bpResultsSgnfView_CellPainting(
+			object sender, 
+			DataGridViewCellPaintingEventArgs e)
+		{
+			pCuspSgnf.UpdateCuspSgnf(bpResultsSgnfView, e);
+		}
+
+		private void	SetHighLight(int hl, bool bFlag)
+		{
+			pCuspSgnf.SetHighLight(bpResultsSgnfView, hl, bFlag);
+		}
+
+		private void bpSgnfRP_CheckedChanged(object sender, EventArgs e)
+		{
+			// Highlight codes 1, 2 and 4 are distinct powers of two.
+			SetHighLight(1, bpSgnfRP.Checked);
+		}
+
+		private void bpSgnfDBAS_CheckedChanged(object sender, EventArgs e)
+		{
+			SetHighLight(2, bpSgnfDBAS.Checked);
+		}
+
+		private void bpSgnfSGNF_CheckedChanged(object sender, EventArgs e)
+		{
+			SetHighLight(4, bpSgnfSGNF.Checked);
+		}
+
+		private void SaveChartViewAsBitmap(Label ctrl, string typeName, 
+			string viewName)
+		{
+
+			// Create a bitmap the size of the Label View.
+			Graphics					grfx;
+			Bitmap						bmp;
+			string						imageName;
+			Rectangle	rect1, rect2;
+
+			grfx	= null;
+			bmp		= null;
+			imageName = null;
+
+			bpDefStatus.Text = bpCustName.Text + "    " + typeName +
+				"      Question:" + bpKphQuestion.Text;
+
+			Size sz1 = bpDefStatus.Size;
+			grfx = ctrl.CreateGraphics();
+
+			// Create bitmap
+			bmp = new Bitmap(ctrl.ClientSize.Width,
+				ctrl.ClientSize.Height + sz1.Height, grfx);
+
+			rect1 = new Rectangle(0, 0, Math.Min(ctrl.ClientSize.Width, sz1.Width), 
+				sz1.Height);
+			bpDefStatus.DrawToBitmap(bmp, rect1);
+
+			rect2 = new Rectangle(0, sz1.Height, ctrl.ClientSize.Width,
+				ctrl.ClientSize.Height);
+
+			ctrl.DrawToBitmap(bmp, rect2);
+
+			// The path is relative to the working folder and has no separator between customer
+			// name and view name. "Ann" with "HoraryChart_si" gives
+			// "Reports/AnnHoraryChart_si.bmp", replaced on each print.
+			imageName = "Reports/" + bpCustName.Text + viewName + ".bmp";
+			bmp.Save(imageName, System.Drawing.Imaging.ImageFormat.Bmp);
+		}
+
+		private void SaveGridViewAsBitmap(DataGridView ctrl, string typeName,
+			string viewName)
+		{
+
+			// Create a bitmap the size of the Grid View.
+			Graphics					grfx;
+			Bitmap						bmp;
+			string						imageName;
+			Rectangle	rect1, rect2;
+			Size sizeOrg, sizeNew;
+
+			grfx	= null;
+			bmp		= null;
+			imageName = null;
+
+			bpDefStatus.Text = bpCustName.Text + "    " + typeName +
+				"      Question:" + bpKphQuestion.Text;
+
+			Size sz1 = bpDefStatus.Size;
+			sizeOrg = ctrl.Size;
+			sizeNew = ctrl.PreferredSize;
+			if ( ctrl.Size.Width > sizeNew.Width)
+			{
+				sizeNew.Width = ctrl.Size.Width;
+			}
+			// Unlike the paste path, height is also kept at least the current one.
+			if ( ctrl.Size.Height > sizeNew.Height)
+			{
+				sizeNew.Height = ctrl.Size.Height;
+			}
+			ctrl.Size = sizeNew;
+			grfx = ctrl.CreateGraphics();
+
+			// Create bitmap
+			bmp = new Bitmap(ctrl.ClientSize.Width,
+				ctrl.ClientSize.Height + sz1.Height, grfx);
+
+			rect1 = new Rectangle(0, 0, Math.Min(ctrl.ClientSize.Width, sz1.Width), 
+				sz1.Height);
+			bpDefStatus.DrawToBitmap(bmp, rect1);
+
+			rect2 = new Rectangle(0, sz1.Height, ctrl.ClientSize.Width,
+				ctrl.ClientSize.Height);
+
+			ctrl.DrawToBitmap(bmp, rect2);
+			ctrl.Size = sizeOrg;
+
+			imageName = "Reports/" + bpCustName.Text + viewName + ".bmp";
+			bmp.Save(imageName, System.Drawing.Imaging.ImageFormat.Bmp);
+		}
+
+		private void bpEventName_SelectedIndexChanged(
+			object sender,
+			EventArgs e)
+		{
+			string		fName;
+			ArrayList	helpList;
+			IEnumerator	myEnum;
+			int			i;
+			string		eHelp;
+
+			helpList = null;
+			myEnum = null;
+			fName = null;
+			eHelp = null;
+			eventId = bpEventName.SelectedIndex;
+			fName = pKpHoraryAnalysis.GetEventHelpFileName(eventId);
+			bpHelpView.LoadFile(fName);
+			helpList = pKpHoraryAnalysis.GetEventHelp(eventId);
+			bpShortHelp.Clear();
+			i = 0;
+			for (myEnum = helpList.GetEnumerator(); myEnum.MoveNext(); )
+			{
+				eHelp = (string)myEnum.Current;
+				bpShortHelp.AppendText(eHelp);
+				// Only the first help entry is selected and coloured red here.
+				if (i == 0)
+				{
+					bpShortHelp.SelectAll();
+					Color	c1 = Color.Red;
+					bpShortHelp.SelectionColor = c1;
+				}
+				i++;
+			}
+		}
+
+		private void bpTransitJu_CheckedChanged(object sender, EventArgs e)
+		{
+			// The transit options form a chain: Ju needs Sun, Sun needs Moon, and Moon needs
+			// Lagna. Checking one sets the ones below it, and clearing one clears the ones above.
+			// Each Checked change fires the other handlers, so the chain cascades.
+			if ( bpTransitJu.Checked )
+			{
+				bpTransitSun.Checked = true;
+				bpTransitMoon.Checked = true;
+				bpTransitLagna.Checked = true;
+			}
+		}
+
+		private void bpTransitSun_CheckedChanged(object sender, EventArgs e)
+		{
+			if ( bpTransitSun.Checked )
+			{
+				bpTransitMoon.Checked = true;
+				bpTransitLagna.Checked = true;
+			}
+			else
+			{
+				bpTransitJu.Checked = false;
+			}
+		}
+
+		private void bpTransitMoon_CheckedChanged(object sender, EventArgs e)
+		{
+			if ( bpTransitMoon.Checked )
+			{
+				bpTransitLagna.Checked = true;
+			}
+			else
+			{
+				bpTransitJu.Checked = false;
+				bpTransitSun.Checked = false;
+			}
+		}
+
+		private void bpResultsTabAnalysisAnalysis_CellPainting(object sender, 
+			DataGridViewCellPaintingEventArgs e)
+		{
+
+		}
+
+		private void bpAyanamsaList_SelectedIndexChanged(object sender,
+			EventArgs e)
+		{
+			int i = bpAyanamsaList.SelectedIndex;
+			// Indexes 0, 2 and 4 all map to AYAN_KRISHNAMURTI. Any other index is stored as the
+			// ayanamsa type itself, so the list order must match those type codes.
+			switch (i)
+			{
+				case 0:
+				case 2:
+				case 4:
+					i = eObject.AYAN_KRISHNAMURTI;
+					break;
+			}
+			pBaseSettings.ayanType = (byte)(i);
+		}
+
+		private void bpSaveSettings_Click(object sender, EventArgs e)
+		{
+			// This path is relative to the current working folder.
+			pBaseSettings.SaveSettings(@"Settings/Settings.xml");
+		}
+
+		private void bpEditAddRule_Click(object sender, EventArgs e)
+		{
+			string		ruleStr;
+			string		kpList;
+			string		nkpList;
+			string		kpStr;
+			string		nkpStr;
+			int			nKpList;
+			int			nNkpList;
+			ArrayList	list;
+			int			i;
+
+			kpList = null;
+			nkpList = null;
+			ruleStr = null;
+			// The cusp is 1-based; with nothing selected the index is -1, which gives cusp 0.
+			int	cusp = bpEditCusp.SelectedIndex + 1;
+			kpList = bpEditPosCusp.Text;
+			// A trailing ':' is removed before parsing so it is not carried into the stored list.
+			i = kpList.Length;
+			if (i > 0)
+			{
+				if (kpList[i - 1] == ':')
+				{
+					kpList = kpList.Substring(0, i - 1);
+				}
+			}
+			list = pKpHoraryAnalysis.GetStringToList(kpList);
+			nKpList = list.Count;
+			kpStr = nKpList.ToString();
+			if (list.Count > 0 )
+			{
+				kpStr += ":" + kpList;
+			}
+
+			nkpList = bpEditNegCusp.Text;
+			i = nkpList.Length;
+			if (i > 0)
+			{
+				if (nkpList[i - 1] == ':')
+				{
+					nkpList = nkpList.Substring(0, i - 1);
+				}
+			}
+			list = pKpHoraryAnalysis.GetStringToList(nkpList);
+			nNkpList = list.Count;
+			nkpStr = nNkpList.ToString();
+			if (list.Count > 0 )
+			{
+				nkpStr += ":" + nkpList;
+			}
+			// Rule format is "cusp:count[:list]:count[:list]:". Cusp 1 with positive "2:6:11"
+			// parsed into three entries and an empty negative list gives "1:3:2:6:11:0:".
+			ruleStr = cusp.ToString() + ":" + kpStr + ":" + nkpStr + ":";
+			bpEditRulesList.Items.Add(ruleStr);
+			// Selects the newly added rule, which is always last.
+			bpEditRulesList.SelectedIndex = bpEditRulesList.Items.Count - 1;
+		}
+
+		private void bpEditDltRule_Click(object sender, EventArgs e)
+		{
+			int			i;
+
+			i = bpEditRulesList.SelectedIndex;
+			bpEditRulesList.Items.RemoveAt(i);
+			if (bpEditRulesList.Items.Count > 0)
+			{
+				// After a delete the selection returns to the first rule rather than a neighbour.
+				bpEditRulesList.SelectedIndex = 0;
+			}
+		}
+
+		private void bpEditHelpFileBrowse_Click(object sender, EventArgs e)
+		{
+			string	str;
+
+			str = null;
+			bpOpenFileDlg.FileName = "*.rtf";
+			bpOpenFileDlg.InitialDirectory = Application.StartupPath +
+				"\\Settings\\rtf";
+			bpOpenFileDlg.ShowDialog();
+			str = bpOpenFileDlg.SafeFileName;
+			// SafeFileName holds only the name, without its folder, and the text is set only when
+			// it is non-empty.
+			if (str.Length > 0 )
+			{
+				bpEditHelpFile.Text = str;
+			}
+		}
+
+		private void bpEditEditEvent_Click(object sender, EventArgs e)
+		{
+			sEventInfo	evt;
+			int			i;
+			int			nRules;
+			string		ruleStr;
+			ValueType	thisRule;
+
+			thisRule = null;
+			ruleStr = null;
+			i = bpEditEventList.SelectedIndex;
+			evt = (sEventInfo)pKpHoraryAnalysis.GetUserEvent(i);
+			bpEditEventName.Text = evt.eventName;
+			bpEditCusp.SelectedIndex = -1;
+			bpEditPosCusp.Text = "";
+			bpEditNegCusp.Text = "";
+			nRules = evt.nRules;
+			bpEditRulesList.Items.Clear();
+			for (i = 0; i < nRules; i++)
+			{
+				// Only the first nRules entries of ruleList are shown.
+				thisRule = evt.ruleList[i];
+				ruleStr = pKpHoraryAnalysis.GetRuleToString(thisRule);
+				bpEditRulesList.Items.Add(ruleStr);
+			}
+			bpEditRemarks.Text = evt.Remarks;
+			bpEditKeyWords.Text = evt.keyWords;
+			bpEditHelpFile.Text = evt.helpFileName;
+		}
+
+		private void bpEditDeleteEvent_Click(object sender, EventArgs e)
+		{
+			int	i;
+
+			i = bpEditEventList.SelectedIndex;
+			pKpHoraryAnalysis.DeleteUserEvent(i);
+			// UpdateEventList then clears and rebuilds both event lists from the analysis object.
+			bpEditEventList.Items.RemoveAt(i);
+			UpdateEventList();
+		}
+
+		private void bpEditSave_Click(object sender, EventArgs e)
+		{
+			pKpHoraryAnalysis.SaveUserEvents();
+		}
+
+		private void bpEditRuleUp_Click(object sender, EventArgs e)
+		{
+			int		i;
+			string	str;
+
+			str = null;
+			if (bpEditRulesList.Items.Count < 2)
+			{
+				return;
+			}
+			i = bpEditRulesList.SelectedIndex;
+			// The top rule cannot move up; the guard above skips lists with fewer than two rules.
+			if (i == 0)
+			{
+				return;
+			}
+			str = bpEditRulesList.Items[i].ToString();
+			bpEditRulesList.Items.RemoveAt(i);
+			bpEditRulesList.Items.Insert(i - 1, str);
+			bpEditRulesList.SelectedIndex = i - 1;
+		}
+
+		private void bpEditRuleDown_Click(object sender, EventArgs e)
+		{
+			int		i;
+			string	str;
+
+			str = null;
+			if (bpEditRulesList.Items.Count < 2)
+			{
+				return;
+			}
+			i = bpEditRulesList.SelectedIndex;
+			// The last rule cannot move down.
+			if (i == (bpEditRulesList.Items.Count - 1))
+			{
+				return;
+			}
+			str = bpEditRulesList.Items[i].ToString();
+			bpEditRulesList.Items.RemoveAt(i);
+			bpEditRulesList.Items.Insert(i + 1, str);
+			bpEditRulesList.SelectedIndex = i + 1;
+		}
+
+		/// <summary>
+		/// Clean up any resources being used. 
+		/// </summary>
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				// The nested finally blocks make sure the base form and the dasa tree are still
+				// disposed if an earlier step throws.
+				try
+				{
+					DisposeComponents();
+				}
+				finally
+				{
+					try
+					{
+						base.Dispose(true);
+					}
+					finally
+					{
+						((VDasaTree)(this.pVDasaTree)).Dispose();
+					}
+				}
+			}
+			else
+			{
+				base.Dispose(false);
+			}
+		}
+	}
+}
