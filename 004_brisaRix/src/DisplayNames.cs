@@ -221,6 +221,32 @@ namespace brisaRix
         }
 
         /// <summary>
+        /// Values in the slot order of GetRPMainLabelStr, with " " in its spacer slots.
+        /// </summary>
+        public static String[] GetRPMainValueStr(ValueType pRPInfo)
+        {
+            pelsaVel.sRPInfo rp = (pelsaVel.sRPInfo)pRPInfo;
+            String[] mainValues = { GetPlanetShortName(rp.lagnaStLord), GetPlanetShortName(rp.lagnaSnLord), GetPlanetShortName(rp.lagnaSbLord), " ",
+                           GetPlanetShortName(rp.moonStLord), GetPlanetShortName(rp.moonSnLord), GetPlanetShortName(rp.moonSbLord), " ",
+                           GetPlanetShortName(rp.dayLord), " " };
+            return mainValues;
+        }
+
+        /// <summary>
+        /// Values in the slot order of GetRPMiscLabelStr: the Moon's star, then the flag arrays as
+        /// planet lists, with " " in its spacer slots.
+        /// </summary>
+        public static String[] GetRPMiscValueStr(ValueType pRPInfo, int nPlanets)
+        {
+            pelsaVel.sRPInfo rp = (pelsaVel.sRPInfo)pRPInfo;
+            String[] miscValues = { GetStarName(rp.moonStarId), GetPlanetList(rp.RaRep, nPlanets), GetPlanetList(rp.KeRep, nPlanets),
+                           GetPlanetList(rp.RpAspects, nPlanets), " ", GetPlanetList(rp.planetsInRetro, nPlanets),
+                           GetPlanetList(rp.planetsInStarOfRetro, nPlanets), GetPlanetList(rp.planetsInSubOfRetro, nPlanets), " ",
+                           GetPlanetList(rp.planetsaspectedBySa, nPlanets) };
+            return miscValues;
+        }
+
+        /// <summary>
         /// Builds two report lines from the ruling-planet data. The first holds Lagna star, sign
         /// and sub lords. The second holds the Moon lords, followed by the day lord. The date,
         /// place and type arguments are not read here. The misc values are computed, but no line is

@@ -89,7 +89,7 @@ namespace bpKphAnalysis
         {
             int fIndex;
 
-            if (((sKphAnalysisObj)pObj).type == eObjectType.eStar)
+            if (((sKphAnalysisObj)pObj).type == eObjectType.OBJECT_TYPE_STAR)
             {
                 fIndex = FindDBASIndex(objSelectList);
             }
@@ -129,7 +129,7 @@ namespace bpKphAnalysis
             for (i = 0; i < objList.Count; i++)
             {
                 obj = (ValueType)objList[i];
-                if (((sKphAnalysisObj)obj).type == eObjectType.eStar)
+                if (((sKphAnalysisObj)obj).type == eObjectType.OBJECT_TYPE_STAR)
                 {
                     return (i);
                 }
@@ -204,7 +204,7 @@ namespace bpKphAnalysis
             for (i = 0; i < objFixedList.Count; i++)
             {
                 fObj = (ValueType)objFixedList[i];
-                if (((sKphAnalysisObj)(object)fObj).type != eObjectType.eCusp)
+                if (((sKphAnalysisObj)(object)fObj).type != eObjectType.OBJECT_TYPE_CUSP)
                     continue;
                 for (j = 0; j < ((sKphAnalysisObj)fObj).idList.Count; j++)
                 {
@@ -232,7 +232,7 @@ namespace bpKphAnalysis
             for (int i = 0; i < objFixedList.Count; i++)
             {
                 fObj = (ValueType)objFixedList[i];
-                if (((sKphAnalysisObj)(object)fObj).type != eObjectType.eCusp)
+                if (((sKphAnalysisObj)(object)fObj).type != eObjectType.OBJECT_TYPE_CUSP)
                     continue;
                 for (int j = 0; j < ((sKphAnalysisObj)fObj).idList.Count; j++)
                 {
@@ -244,7 +244,7 @@ namespace bpKphAnalysis
             for (int i = 0; i < objSelectList.Count; i++)
             {
                 fObj = (ValueType)objSelectList[i];
-                if (((sKphAnalysisObj)(object)fObj).type != eObjectType.eCusp)
+                if (((sKphAnalysisObj)(object)fObj).type != eObjectType.OBJECT_TYPE_CUSP)
                     continue;
                 for (int j = 0; j < ((sKphAnalysisObj)fObj).idList.Count; j++)
                 {
@@ -283,6 +283,79 @@ namespace bpKphAnalysis
             }
             
             return (fNb);
+        }
+
+        /// <summary>
+        /// The analysis table of the event for a cast chart: the title, six cells for each fixed
+        /// cusp object (cusp, sub lord, +H, -H, Y/N, analysis) and the remark last.
+        /// </summary>
+        unsafe public String[] GetEventAnalysis(callaRelCalcPlanet pChart)
+        {
+            ArrayList tab = new ArrayList();
+            int* bmmList = stackalloc int[4];
+            String[] bmmNames = { "B", "M", "M" };
+            int[] baadhaka = { 10, 8, 6 };
+
+            bmmList[0] = baadhaka[pChart.pCuspInfo[eObject.CUSP1].rasiId % 3];
+            bmmList[1] = eObject.CUSP2;
+            bmmList[2] = eObject.CUSP7;
+            bmmList[3] = eObject.CUSP12;
+            tab.Add(sEventName);
+            foreach (sKphAnalysisObj obj in objFixedList)
+            {
+                if (obj.type != eObjectType.OBJECT_TYPE_CUSP)
+                    continue;
+                byte cusp = (byte)obj.idList[0];
+                byte subLord = pChart.pCuspInfo[cusp].subLordId;
+                byte starLord = pChart.pPlanetInfo[subLord].starLordId;
+                int[] slHouses = GetPlanetHouses(pChart, subLord);
+                int[] stHouses = GetPlanetHouses(pChart, starLord);
+
+                bool bPos = false, bNeg = false;
+                foreach (int h in slHouses.Concat(stHouses))
+                {
+                    bPos |= h >= 0 && obj.posCuspList.Contains((byte)(h + 1));
+                    bNeg |= h >= 0 && obj.negCuspList.Contains((byte)(h + 1));
+                }
+                int mBala = bPos ? 1 : (bNeg ? -1 : 0);
+
+                bool[] cuspList = new bool[eObject.NB_CUSPS];
+                String sAnalysis = PlanetSgnfString("SL ", subLord, slHouses[0], slHouses[1], slHouses[2], slHouses[3], slHouses[4],
+                    bmmList, &mBala, cuspList, pChart.pPlanetInfo[subLord].retro);
+                sAnalysis += PlanetSgnfString("; StL ", starLord, stHouses[0], stHouses[1], stHouses[2], stHouses[3], stHouses[4],
+                    bmmList, &mBala, cuspList, pChart.pPlanetInfo[starLord].retro);
+                bool bmmFlag = false;
+                for (int i = 0; i < 3; i++)
+                {
+                    if (bmmList[i] != cusp)
+                        sAnalysis += GetSubLordBMM(subLord, pChart.pCuspInfo[bmmList[i]].subLordId, (byte)bmmList[i], bmmNames[i], &mBala, &bmmFlag);
+                }
+
+                tab.Add(DisplayNames.GetCuspName(cusp));
+                tab.Add(DisplayNames.GetPlanetShortName(subLord));
+                tab.Add(String.Join(" ", obj.posCuspList.ToArray()));
+                tab.Add(String.Join(" ", obj.negCuspList.ToArray()));
+                tab.Add(DisplayNames.GetYNUString(mBala));
+                tab.Add(sAnalysis);
+            }
+            tab.Add(sEventRemarks);
+            return (String[])tab.ToArray(typeof(String));
+        }
+
+        /// <summary>
+        /// The house a planet occupies, then the houses whose cusp lies in a rasi it owns (up to
+        /// four, -1 in the slots left).
+        /// </summary>
+        int[] GetPlanetHouses(callaRelCalcPlanet pChart, byte planetId)
+        {
+            int[] houses = { pChart.pPlanetInfo[planetId].cuspId, -1, -1, -1, -1 };
+            int n = 1;
+            for (int c = 0; c < eObject.NB_CUSPS && n < houses.Length; c++)
+            {
+                if (pChart.pCuspInfo[c].rasiLordId == planetId)
+                    houses[n++] = c;
+            }
+            return houses;
         }
 
         /// <summary>

@@ -73,6 +73,25 @@ namespace callaRelCuspTransit
             }
             return (r_dmtDate);
         }
+        /// <summary>
+        /// Continues from the time reached so far (the start on the first call) towards the end:
+        /// flag 2 with the crossing time of v_dblNextPos, 0 past the end, else 1 and the time reached.
+        /// </summary>
+        unsafe private ValueType FindTimeInterval(callaRelCalcPlanet pChart, eObjectType objType, byte v_bytObjId, ValueType v_dmtStartDate, ValueType v_dmtEndDate,
+                        byte* bytFlag, double v_dblNextPos, ValueType r_dmtDate, bool* r_blnRetro)
+        {
+            DateTime dmtFrom = (DateTime)v_dmtStartDate;
+            if (r_dmtDate != null && (DateTime)r_dmtDate > dmtFrom)
+            {
+                dmtFrom = (DateTime)r_dmtDate;
+            }
+            bool blnRetro = *r_blnRetro;
+            byte flag = *bytFlag;
+            DateTime dmtDate = pChart.FindCrossing(objType, v_bytObjId, dmtFrom, (DateTime)v_dmtEndDate, v_dblNextPos, IsInside, ref blnRetro, ref flag);
+            *r_blnRetro = blnRetro;
+            *bytFlag = flag;
+            return dmtDate;
+        }
         unsafe private int GetNextSubIndex(double[] dblSubLord, double v_dblPos, double* r_dblNextPos)
         {
             int i;

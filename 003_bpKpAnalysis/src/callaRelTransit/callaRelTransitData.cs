@@ -61,6 +61,16 @@ namespace callaRelTransit
             return rv;
         }
         /// <summary>
+        /// Continues from the time reached so far (the start on the first call) towards the end:
+        /// flag 2 with the crossing time of v_dblNextPos, 0 past the end, else 1 and the time reached.
+        /// </summary>
+        DateTime FindTimeInterval(callaRelCalcPlanet pChart, eObjectType objType, byte v_bytObjId, DateTime v_dmtStartDate, DateTime v_dmtEndDate, ref byte bytFlag, double v_dblNextPos, DateTime r_dmtDate, ref bool r_blnRetro)
+        {
+            DateTime dmtFrom = (r_dmtDate > v_dmtStartDate) ? r_dmtDate : v_dmtStartDate;
+            return pChart.FindCrossing(objType, v_bytObjId, dmtFrom, v_dmtEndDate, v_dblNextPos, IsInside, ref r_blnRetro, ref bytFlag);
+        }
+
+        /// <summary>
         /// Needs a table of at least 249 ascending boundaries. Returns the index of the next
         /// boundary above v_dblPos, so table[3] &lt;= pos &lt; table[4] gives 4 and r_dblNextPos =
         /// table[4].

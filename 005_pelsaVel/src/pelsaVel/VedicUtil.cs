@@ -426,6 +426,22 @@ namespace pelsaVel
         }
 
         /// <summary>
+        /// Same fixed "DDD?MM?SS" layout and flag as StringToDMSDouble, kept as separate fields.
+        /// </summary>
+        public static sDegMntSec StringToDMS(string pStr, bool flag)
+        {
+            sDegMntSec pDMS = new sDegMntSec();
+            pDMS.deg = System.Convert.ToInt32(pStr.Substring(0, 3));
+            pDMS.mnt = System.Convert.ToInt32(pStr.Substring(4, 2));
+            pDMS.sec = System.Convert.ToInt32(pStr.Substring(7, 2));
+            if (flag == true)
+            {
+                pDMS.deg %= 30;
+            }
+            return pDMS;
+        }
+
+        /// <summary>
         /// Turns a comma list of 1-based numbers into a 12-slot array of 0-based ids, so "3,11"
         /// gives {2, 10} and slots that are not filled stay ODD_ONE.
         /// </summary>
@@ -554,6 +570,17 @@ namespace pelsaVel
              */
             int retType = Module1.swe_houses_ex(julDayUT, iFlag, geoLat, geoLong, houseType, pCuspPos, ascMc);
             return retType;
+        }
+
+        /// <summary>
+        /// pPos is a caller-owned buffer of six doubles (longitude, latitude, distance and their
+        /// speeds); a negative result is an error.
+        /// </summary>
+        public unsafe static int VedicCalcPlanet(double julDayUT, int planetId, int iFlag, double* pPos)
+        {
+            sbyte* serr = stackalloc sbyte[256];
+            int result = Module1.swe_calc_ut(julDayUT, planetId, iFlag, pPos, serr);
+            return result;
         }
 
         /// <summary>

@@ -54,6 +54,63 @@ namespace zalbeTix
             return l;
         }
 
+        /// <summary>
+        /// Reads the fields and the relation list written by SaveSettings. Returns -1 when the
+        /// file cannot be read; the fields then keep their values.
+        /// </summary>
+        public int LoadSettings(string fileName)
+        {
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            try
+            {
+                doc.Load(fileName);
+            }
+            catch (Exception e)
+            {
+                LogMessage(e.Message);
+                return -1;
+            }
+            System.Xml.XmlElement root = doc.DocumentElement;
+            useCharaRasi = Convert.ToBoolean(root.GetAttribute("UseCharaRasi"));
+            chartStyle = Convert.ToInt32(root.GetAttribute("ChartStyle"));
+            createLog = Convert.ToBoolean(root.GetAttribute("CreateLog"));
+            bTimeChart = Convert.ToBoolean(root.GetAttribute("TimeChart"));
+            ayanType = Convert.ToByte(root.GetAttribute("AyanType"));
+            pRelationList.Clear();
+            foreach (System.Xml.XmlElement rel in root.GetElementsByTagName("Relation"))
+            {
+                pRelationList.Add(new pelsaVel.sRelationRotate(rel.GetAttribute("Name"), Convert.ToByte(rel.GetAttribute("Rotate"))));
+            }
+            return 0;
+        }
+
+        public void SaveSettings(string fileName)
+        {
+            System.Xml.XmlTextWriter writer = new System.Xml.XmlTextWriter(fileName, null);
+            writer.Formatting = System.Xml.Formatting.Indented;
+            writer.WriteStartDocument();
+            writer.WriteStartElement("Settings");
+            writer.WriteAttributeString("UseCharaRasi", useCharaRasi.ToString());
+            writer.WriteAttributeString("ChartStyle", chartStyle.ToString());
+            writer.WriteAttributeString("CreateLog", createLog.ToString());
+            writer.WriteAttributeString("TimeChart", bTimeChart.ToString());
+            writer.WriteAttributeString("AyanType", ayanType.ToString());
+            foreach (pelsaVel.sRelationRotate rel in pRelationList)
+            {
+                writer.WriteStartElement("Relation");
+                writer.WriteAttributeString("Name", rel.sRelation);
+                writer.WriteAttributeString("Rotate", rel.rotateId.ToString());
+                writer.WriteEndElement();
+            }
+            writer.WriteEndElement();
+            writer.Close();
+        }
+
+        public string GetRelationRotateString(int i)
+        {
+            return ((pelsaVel.sRelationRotate)pRelationList[i]).sRelation;
+        }
+
         public static void LogMessage(string sMsg)
         {
             System.IO.StreamWriter sw = null;
