@@ -188,6 +188,106 @@ namespace evneMex
 			}
 		}
 
+		/// <summary>
+		/// Fills pSgnfList and the cusp names from a cast chart, and the grid's rows with their text.
+		/// </summary>
+		public void SetSgnfList(DataGridView ctrGrid, callaRelCalcPlanet pChart)
+		{
+			int i, nBase = (int)eObject.NB_PLANETS_BASE;
+			cuspNames = new string[m_nCusp];
+			ctrGrid.RowCount = m_nCusp;
+			for (i = 0; i < m_nCusp; i++)
+			{
+				sCuspInfo c = pChart.pCuspInfo[i];
+				byte[][] levels = { c.sgnfPCO, c.sgnfOCC, c.sgnfPCBL, c.sgnfBL, c.sgnfAsp };
+				cuspNames[i] = DisplayNames.GetCuspShortName(i);
+				ctrGrid.Rows[i].Cells[0].Value = cuspNames[i];
+				for (int col = 1; col < m_nCol; col++)
+				{
+					pSgnfList[i, col] = GetSgnfList(nBase, levels[col - 1]);
+					ctrGrid.Rows[i].Cells[col].Value = GetSgnfString(nBase, levels[col - 1]);
+				}
+			}
+			ctrGrid.Refresh();
+		}
+
+		/// <summary>
+		/// Paints one cell: the cusp name, or the short names of its significators with those in
+		/// hlCurList highlighted.
+		/// </summary>
+		public void UpdateCuspSgnf(DataGridView ctrGrid, DataGridViewCellPaintingEventArgs e)
+		{
+			if (e.RowIndex < 0 || e.ColumnIndex < 0 || e.RowIndex >= m_nCusp || cuspNames == null)
+			{
+				return;
+			}
+			e.PaintBackground(e.ClipBounds, false);
+			Color fore = ctrGrid.Rows[e.RowIndex].DefaultCellStyle.ForeColor;
+			float x = e.CellBounds.X + 2;
+			float y = e.CellBounds.Y + 2;
+			using (Font bold = new Font(e.CellStyle.Font, FontStyle.Bold))
+			{
+				if (e.ColumnIndex == 0)
+				{
+					using (Brush brush = new SolidBrush(fore.IsEmpty ? Color.Black : fore))
+					{
+						e.Graphics.DrawString(cuspNames[e.RowIndex], e.CellStyle.Font, brush, x, y);
+					}
+				}
+				else if (pSgnfList[e.RowIndex, e.ColumnIndex] != null)
+				{
+					foreach (byte planet in pSgnfList[e.RowIndex, e.ColumnIndex])
+					{
+						string name = DisplayNames.GetPlanetShortName(planet);
+						int hl = hlCurList[planet];
+						Font font = (hl != 0) ? bold : e.CellStyle.Font;
+						Brush brush = ((hl & eObject.HL_SGNF) != 0) ? Brushes.Green : ((hl & eObject.HL_DBAS) != 0) ? Brushes.Magenta
+							: ((hl & eObject.HL_RP) != 0) ? Brushes.Blue : Brushes.Black;
+						e.Graphics.DrawString(name, font, brush, x, y);
+						x += e.Graphics.MeasureString(name, font).Width;
+					}
+				}
+			}
+			e.Handled = true;
+		}
+
+		/// <summary>
+		/// The ruling planets, as boxed bytes; refreshes as SetDBASList does.
+		/// </summary>
+		public void SetRPList(DataGridView ctrGrid, ArrayList pList)
+		{
+			SetList(hlRPList, eObject.HL_RP, pList);
+			if ((iHighlight & (int)eObject.HL_RP) != 0)
+			{
+				SetHighLight(ctrGrid, 0, false);
+			}
+		}
+
+		/// <summary>
+		/// The significators of the event's cusps, as boxed bytes; refreshes as SetDBASList does.
+		/// </summary>
+		public void SetSGNFList(DataGridView ctrGrid, ArrayList pList)
+		{
+			SetList(hlSGNFList, eObject.HL_SGNF, pList);
+			if ((iHighlight & (int)eObject.HL_SGNF) != 0)
+			{
+				SetHighLight(ctrGrid, 0, false);
+			}
+		}
+
+		void SetList(byte[] hlList, byte hl, ArrayList pList)
+		{
+			for (int i = 0; i < (int)eObject.NB_PLANETS_BASE; i++)
+			{
+				hlList[i] = 0;
+			}
+			foreach (byte plnt in pList)
+			{
+				hlList[plnt] = hl;
+			}
+		}
+
+		string[] cuspNames;
 		byte  [ ] hlSGNFList;
 		byte  [ ] hlDBASList;
 		byte  [ ] hlRPList;

@@ -4,6 +4,8 @@ namespace evneMex
 	using pelsaVel;
 	using callaRelCalc;
 	using System;
+	using System.Collections;
+	using System.Runtime.InteropServices;
 	using System.Windows.Forms;
 
 	/// <summary>
@@ -16,8 +18,13 @@ namespace evneMex
 		{
 		}
 
-		protected virtual void Dispose (bool disposing)
+		protected virtual unsafe void Dispose (bool disposing)
 		{
+			if (disposing)
+			{
+				Marshal.FreeHGlobal(new IntPtr(dbFile));
+				dbFile = null;
+			}
 		}
 
 		public void Dispose()
@@ -39,6 +46,125 @@ namespace evneMex
 			this.m_cInfo = cInfo;
 		}
 
+		/// <summary>
+		/// Takes the place database: fills the countries and reads the default place.
+		/// </summary>
+		public unsafe void SetDBFile(string fileName)
+		{
+			Marshal.FreeHGlobal(new IntPtr(dbFile));
+			dbFile = (sbyte*)Marshal.StringToHGlobalAnsi(fileName).ToPointer();
+
+			sqlite3* db = Module1.OpenDB(dbFile);
+			CppSQLite3Table table = new CppSQLite3Table();
+			try
+			{
+				Module1.TableQuery(db, "SELECT CountryId, Name FROM Country ORDER BY Name", &table);
+				countryIdList = new ArrayList();
+				m_cCountry.Items.Clear();
+				for (int row = 0; row < Module1.TableRowCount(&table); row++)
+				{
+					Module1.TableSetRow(&table, row);
+					countryIdList.Add(new string(Module1.TableGetStringField(&table, 0, null)));
+					m_cCountry.Items.Add(new string(Module1.TableGetStringField(&table, 1, null)));
+				}
+
+				Module1.TableQuery(db, "SELECT Name, Latitude, LatDir, Longitude, LongDir, Hours, Minutes, East " +
+					"FROM Place JOIN TimeZone USING (ZoneId) WHERE IsDefault = 1", &table);
+				if (Module1.TableRowCount(&table) > 0)
+				{
+					string sLat = new string(Module1.TableGetStringField(&table, 1, null));
+					string sLong = new string(Module1.TableGetStringField(&table, 3, null));
+					sDegMntSec lat = VedicUtil.StringToDMS(sLat, false);
+					sDegMntSec lng = VedicUtil.StringToDMS(sLong, false);
+					pDefaultPlace = new sPlaceDesc(new string(Module1.TableGetStringField(&table, 0, null)),
+						sLat, lat.deg, lat.mnt, lat.sec, new string(Module1.TableGetStringField(&table, 2, null)),
+						sLong, lng.deg, lng.mnt, lng.sec, new string(Module1.TableGetStringField(&table, 4, null)),
+						Module1.TableGetIntField(&table, 5, 0), Module1.TableGetIntField(&table, 6, 0), Module1.TableGetIntField(&table, 7, 0));
+				}
+			}
+			finally
+			{
+				Module1.TableFinalize(&table);
+				Module1.sqlite3_close(db);
+			}
+			if (m_cCountry.Items.Count > 0)
+			{
+				m_cCountry.SelectedIndex = 0;
+			}
+		}
+
+		/// <summary>
+		/// Fills the states of the chosen country.
+		/// </summary>
+		public unsafe int CountryChanged()
+		{
+			m_cState.Items.Clear();
+			stateIdList = new ArrayList();
+			if (m_cCountry.SelectedIndex < 0)
+			{
+				return -1;
+			}
+			sqlite3* db = Module1.OpenDB(dbFile);
+			try
+			{
+				foreach (string[] row in Module1.Select(db, "SELECT StateId, Name FROM State WHERE CountryId = ? ORDER BY Name",
+					countryIdList[m_cCountry.SelectedIndex]))
+				{
+					stateIdList.Add(row[0]);
+					m_cState.Items.Add(row[1]);
+				}
+			}
+			finally
+			{
+				Module1.sqlite3_close(db);
+			}
+			if (m_cState.Items.Count > 0)
+			{
+				m_cState.SelectedIndex = 0;
+			}
+			return 0;
+		}
+
+		/// <summary>
+		/// Lists the chosen country's and state's places whose name starts with the typed text.
+		/// </summary>
+		public unsafe int PlaceTextChanged()
+		{
+			m_cDataView.Rows.Clear();
+			if (m_cCountry.SelectedIndex < 0 || m_cState.SelectedIndex < 0 || m_cPlace.Text.Length == 0)
+			{
+				m_cInfo.Text = "";
+				return 0;
+			}
+			if (m_cDataView.ColumnCount == 0)
+			{
+				m_cDataView.ColumnCount = 4;
+				string[] headers = { "Place", "Latitude", "Longitude", "Time Zone" };
+				for (int c = 0; c < 4; c++)
+				{
+					m_cDataView.Columns[c].HeaderText = headers[c];
+				}
+			}
+			sqlite3* db = Module1.OpenDB(dbFile);
+			ArrayList rows;
+			try
+			{
+				rows = Module1.Select(db, "SELECT Place.Name, Latitude || ' ' || LatDir, Longitude || ' ' || LongDir, TimeZone.Name " +
+					"FROM Place JOIN TimeZone USING (ZoneId) WHERE CountryId = ? AND StateId = ? AND Place.Name LIKE ? || '%' ORDER BY Place.Name",
+					countryIdList[m_cCountry.SelectedIndex], stateIdList[m_cState.SelectedIndex], m_cPlace.Text);
+			}
+			finally
+			{
+				Module1.sqlite3_close(db);
+			}
+			foreach (string[] row in rows)
+			{
+				m_cDataView.Rows.Add(row);
+			}
+			m_cInfo.Text = rows.Count + " places found";
+			return rows.Count;
+		}
+
 		public int StateChanged()
 		{
 			// A new state makes the typed place stale, so it is cleared. Always returns 0.
@@ -46,9 +172,9 @@ namespace evneMex
 			return 0;
 		}
 
-		public sDate GetDefaultPlace()
+		public sPlaceDesc GetDefaultPlace()
 		{
-			sDate place;
+			sPlaceDesc place;
 
 			place = pDefaultPlace;
 
@@ -61,6 +187,8 @@ namespace evneMex
 		TextBox m_cPlace;
 		DataGridView m_cDataView;
 		Label m_cInfo;
-		sDate pDefaultPlace;
+		sPlaceDesc pDefaultPlace;
+		ArrayList countryIdList;
+		ArrayList stateIdList;
 	}
 }
