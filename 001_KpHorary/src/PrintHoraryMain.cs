@@ -4,6 +4,10 @@ using System.Drawing;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using KpHoraryAnalysis;
+using bpKphAnalysis;
+using callaRelCalc;
+using evneMex;
+using pelsaVel;
 
 class PrintHoraryMain
 {
@@ -19,6 +23,59 @@ class PrintHoraryMain
   {
     pStatus = sWin;
   }
+  /// <summary>
+  /// Writes Reports/KPH_&lt;event&gt;_&lt;time&gt;.pdf: the chart in the chosen style, drawn by the chart
+  /// classes into an embedded PNG, and below it the event analysis table. Returns the file name.
+  /// </summary>
+  public string PrintChart(callaRelCalcPlanet pChart, int eventId, CBpKphAnalysis pKphAnalysis, int chartStyle)
+  {
+    string fileName = "Reports/KPH_" + eventId.ToString("00") + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".pdf";
+    byte[] png;
+    using (Bitmap bmp = new Bitmap(480, 480))
+    using (Graphics g = Graphics.FromImage(bmp))
+    using (System.IO.MemoryStream ms = new System.IO.MemoryStream())
+    {
+      System.Drawing.Rectangle r = new System.Drawing.Rectangle(0, 0, 479, 479);
+      if (chartStyle == eObject.CHART_STYLE_SOUTH)
+      {
+        AstroChartSouth chart = new AstroChartSouth();
+        chart.SetChart(pChart);
+        chart.Draw(g, r);
+      }
+      else
+      {
+        AstroChartNorth chart = new AstroChartNorth();
+        chart.SetChart(pChart);
+        chart.Draw(g, r);
+      }
+      bmp.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+      png = ms.ToArray();
+    }
+
+    pDoc = new Document(PageSize.A4, 36, 36, 36, 36);
+    using (System.IO.FileStream fs = new System.IO.FileStream(fileName, System.IO.FileMode.Create))
+    {
+      pWriter = PdfWriter.GetInstance(pDoc, fs);
+      pDoc.Open();
+      iTextSharp.text.Image img = iTextSharp.text.Image.GetInstance(png);
+      float side = 300f;
+      img.ScaleToFit(side, side);
+      img.SetAbsolutePosition(pDoc.Left, pDoc.Top - side);
+      pDoc.Add(img);
+      string[] pTabStr = pKphAnalysis.GetEventAnalysis(pChart);
+      // The table's top lies 12 below hgtChart + yChart: just under the chart.
+      float yChart = pDoc.Bottom;
+      PrepareEventAnalysis(pWriter.DirectContent, pDoc.Left, yChart, pDoc.Right - pDoc.Left,
+        pDoc.Top - side - 8 - yChart, pTabStr, 6, pKphAnalysis.nObjFixed);
+      pDoc.Close();
+    }
+    if (pStatus != null)
+    {
+      pStatus.Text = fileName;
+    }
+    return fileName;
+  }
+
   /// <summary>
   /// pTabStr holds the analysis title at index 0, then nCols cells per rule, then the remark last.
   /// With nCols 6 and nRules 2 that is 14 strings, the remark at index 13.

@@ -14,11 +14,186 @@ using zalbeTix;
 using callaRelCalc;
 
 using KpHoraryAnalysis;
+using bpKphAnalysis;
 
 namespace KpHorary
 {
 	public partial class KpHoraryForm : Form
 	{
+		#region Start
+		private VedicBaseSettings	pBaseSettings;
+		private CKpHoraryAnalysis	pKpHoraryAnalysis;
+		private CBpKphAnalysis		pKphAnalysis;
+		private callaRelCalcPlanet	pChart;
+		private callaRelCalcPlanet	pChartTr;
+		private AstroChartSouth		pChartSI;
+		private AstroChartNorth		pChartNI;
+		private AstroChartSouth		pChartSITr;
+		private AstroChartNorth		pChartNITr;
+		private CuspSgnf			pCuspSgnf;
+		private VDasaTree			pVDasaTree;
+		private GetPlace			pGetPlace;
+		private PlaceDB				pPlaceDB;
+		private int					chartStyle;
+		private int					eventId;
+
+		public KpHoraryForm()
+		{
+			InitializeComponent();
+
+			pBaseSettings = new VedicBaseSettings();
+			pBaseSettings.LoadSettings(@"Settings/Settings.xml");
+			chartStyle = pBaseSettings.chartStyle;
+			pKpHoraryAnalysis = new CKpHoraryAnalysis("Settings");
+			pKphAnalysis = new CBpKphAnalysis();
+			pChart = new callaRelCalcPlanet();
+			pChartTr = new callaRelCalcPlanet();
+			pChartSI = new AstroChartSouth();
+			pChartNI = new AstroChartNorth();
+			pChartSITr = new AstroChartSouth();
+			pChartNITr = new AstroChartNorth();
+			pCuspSgnf = new CuspSgnf();
+			pVDasaTree = new VDasaTree();
+
+			pGetPlace = new GetPlace();
+			pGetPlace.SetFormControl(cCountry, cState, cPlace, cDataView, cInfo);
+			pGetPlace.SetDBFile(@"Data/Places.db");
+			pPlaceDB = new PlaceDB();
+			pPlaceDB.SetFormControl(cCountryDB, cStateDB, cPlaceDB, cPlaceListDB, cPlaceEditDB, cLatitudeDB, cLatitudeDirDB,
+				cLongitudeDB, cLongitudeDirDB, cElevationDB, cTimeZoneList, cTimeZoneTime, cInfoDB);
+			pPlaceDB.SetDBFile(@"Data/Places.db");
+
+			foreach (sRelationRotate rel in pBaseSettings.pRelationList)
+			{
+				bpRotate.Items.Add(rel.sRelation);
+			}
+			if (bpRotate.Items.Count > 0)
+			{
+				bpRotate.SelectedIndex = 0;
+			}
+			bpOptionsChartStyle.SelectedIndex = chartStyle;
+			bpAyanamsaList.SelectedIndex = pBaseSettings.ayanType;
+			bpKphMax.SelectedIndex = 0;
+
+			sPlaceDesc place = pGetPlace.GetDefaultPlace();
+			bpPlaceName.Text = place.sName;
+			bpLatitude.Text = place.sLat;
+			bpLatDir.SelectedIndex = (place.latDir == "S") ? 1 : 0;
+			bpLongitude.Text = place.sLong;
+			bpLongDir.SelectedIndex = (place.longDir == "W") ? 1 : 0;
+			bpTimeZone.Value = new DateTime(2000, 1, 1, place.tzHour, place.tzMnt, 0);
+			bpTzUT.SelectedIndex = (place.tzDir == 0) ? 0 : 1;
+
+			DateTime now = DateTime.Now;
+			bpDate.Value = now;
+			bpTime.Value = now;
+			bpEventDate.Value = now;
+			bpEventTime.Value = now;
+			UpdateEventList();
+			UpdateTransitChart();
+		}
+
+		private void DisposeComponents()
+		{
+			if (components != null)
+			{
+				components.Dispose();
+			}
+			pGetPlace.Dispose();
+			pPlaceDB.Dispose();
+			pCuspSgnf.Dispose();
+			pChartSI.Dispose();
+			pChartNI.Dispose();
+			pChartSITr.Dispose();
+			pChartNITr.Dispose();
+			pBaseSettings.Dispose();
+		}
+
+		// The Data tab's place; bpTzUT index 0 is west of Greenwich.
+		private sPlaceDesc GetDataPlace()
+		{
+			return new sPlaceDesc(bpPlaceName.Text, bpLatitude.Text, bpLatDir.Text, bpLongitude.Text, bpLongDir.Text,
+				bpTimeZone.Value.Hour, bpTimeZone.Value.Minute, bpTzUT.SelectedIndex);
+		}
+
+		private static sDateTime GetDateTime(DateTime date, DateTime time)
+		{
+			sDateTime dt = new sDateTime();
+			dt.year = date.Year; dt.month = date.Month; dt.day = date.Day;
+			dt.hour = time.Hour; dt.mnt = time.Minute; dt.sec = time.Second;
+			return dt;
+		}
+
+		/// <summary>
+		/// Casts the horary chart for the Data tab and shows it with its grids for the event.
+		/// </summary>
+		private void UpdateHoraryChart()
+		{
+			int i;
+			pChart.CalcChart(GetDateTime(bpDate.Value, bpTime.Value), GetDataPlace(), pBaseSettings.ayanType);
+			pChartSI.SetChart(pChart);
+			pChartNI.SetChart(pChart);
+			bpResultsChart.Refresh();
+
+			ArrayList cuspList = pKphAnalysis.GetCuspsList();
+			pCuspSgnf.SetSgnfList(bpResultsSgnfView, pChart);
+			pCuspSgnf.SetCuspList(bpResultsSgnfView, cuspList);
+			sRPInfo rp = pChart.rpInfo;
+			pCuspSgnf.SetRPList(bpResultsSgnfView, new ArrayList(new byte[] { rp.lagnaStLord, rp.lagnaSnLord, rp.lagnaSbLord,
+				rp.moonStLord, rp.moonSnLord, rp.moonSbLord, rp.dayLord }));
+			// The Moon's star, sub and sub-sub lords are the dasa, bhukti and antara lords of the moment.
+			sPlanetInfo moon = pChart.pPlanetInfo[eObject.P_MO];
+			pCuspSgnf.SetDBASList(bpResultsSgnfView, new ArrayList(new byte[] { moon.starLordId, moon.subLordId, moon.subSubLordId }));
+			ArrayList sgnfList = new ArrayList();
+			for (i = 0; i < eObject.NB_CUSPS; i++)
+			{
+				sCuspInfo c = pChart.pCuspInfo[i];
+				for (byte p = 0; p < eObject.NB_PLANETS_BASE && (bool)cuspList[i]; p++)
+				{
+					if ((c.sgnfPCO[p] | c.sgnfOCC[p] | c.sgnfPCBL[p] | c.sgnfBL[p] | c.sgnfAsp[p]) == 1 && !sgnfList.Contains(p))
+					{
+						sgnfList.Add(p);
+					}
+				}
+			}
+			pCuspSgnf.SetSGNFList(bpResultsSgnfView, sgnfList);
+
+			string[] mainLabels = DisplayNames.GetRPMainLabelStr(), mainValues = DisplayNames.GetRPMainValueStr(rp);
+			string[] miscLabels = DisplayNames.GetRPMiscLabelStr(), miscValues = DisplayNames.GetRPMiscValueStr(rp, eObject.NB_PLANETS);
+			bpResultsRPView.Rows.Clear();
+			for (i = 0; i < mainLabels.Length; i++)
+			{
+				bpResultsRPView.Rows.Add(mainLabels[i], mainValues[i], miscLabels[i], miscValues[i]);
+			}
+
+			string[] pTabStr = pKphAnalysis.GetEventAnalysis(pChart);
+			bpResultsTabAnalysisAnalysis.Rows.Clear();
+			for (i = 1; i + 6 < pTabStr.Length; i += 6)
+			{
+				bpResultsTabAnalysisAnalysis.Rows.Add(pTabStr[i], pTabStr[i + 1], pTabStr[i + 2], pTabStr[i + 3], pTabStr[i + 4], pTabStr[i + 5]);
+			}
+			bpResultsTabAnalysisAnalysis.Rows.Add("Rem", "", "", "", "", pTabStr[pTabStr.Length - 1]);
+		}
+
+		/// <summary>
+		/// Casts the transit chart for the Results tab's date and time at the Data tab's place.
+		/// </summary>
+		private void UpdateTransitChart()
+		{
+			pChartTr.CalcChart(GetDateTime(bpEventDate.Value, bpEventTime.Value), GetDataPlace(), pBaseSettings.ayanType);
+			pChartSITr.SetChart(pChartTr);
+			pChartNITr.SetChart(pChartTr);
+			bpTransitChart.Refresh();
+		}
+
+		private void NotesMenuPasteDTPE_Click(object sender, EventArgs e)
+		{
+			bpRtfNotes.SelectedText = "Date: " + bpDate.Value.ToString("dd-MM-yyyy") + "  Time: " + bpTime.Value.ToString("HH:mm:ss") +
+				"  Place: " + bpPlaceName.Text + " (" + bpLatitude.Text + " " + bpLatDir.Text + ", " + bpLongitude.Text + " " +
+				bpLongDir.Text + ")  Event: " + bpEventName.Text + "\n";
+		}
+		#endregion
+
 		#region Main Methods 
 		// Main Methods ------------------
 
@@ -85,6 +260,7 @@ namespace KpHorary
 		{
 			chartStyle = bpOptionsChartStyle.SelectedIndex;
 			bpResultsChart.Refresh();
+			bpTransitChart.Refresh();
 			// Settings are updated in memory only; they are written when settings are saved.
 			pBaseSettings.chartStyle = chartStyle;
 			return;
@@ -705,6 +881,8 @@ namespace KpHorary
 				}
 				i++;
 			}
+			pKpHoraryAnalysis.SetEventAnalysis(eventId, pKphAnalysis);
+			UpdateHoraryChart();
 		}
 
 		private void bpTransitJu_CheckedChanged(object sender, EventArgs e)

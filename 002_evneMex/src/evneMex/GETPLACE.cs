@@ -68,7 +68,7 @@ namespace evneMex
 					m_cCountry.Items.Add(new string(Module1.TableGetStringField(&table, 1, null)));
 				}
 
-				Module1.TableQuery(db, "SELECT Name, Latitude, LatDir, Longitude, LongDir, Hours, Minutes, East " +
+				Module1.TableQuery(db, "SELECT Place.Name, Latitude, LatDir, Longitude, LongDir, Hours, Minutes, East " +
 					"FROM Place JOIN TimeZone USING (ZoneId) WHERE IsDefault = 1", &table);
 				if (Module1.TableRowCount(&table) > 0)
 				{
