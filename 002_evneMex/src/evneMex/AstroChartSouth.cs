@@ -148,7 +148,7 @@ namespace evneMex
 				for (iRasi = 0; iRasi < nRasis; iRasi++)
 				{
 					Rectangle r = pRasiRect[iRasi];
-					g.DrawString(DisplayNames.GetRasiShortName(iRasi), (iRasi == lagnaRasiId) ? bold : font, Brushes.Gray, r.Right - 2 * lineH, r.Y + 1);
+					g.DrawString(DisplayNames.GetRasiShortName(iRasi), (iRasi == lagnaRasiId) ? bold : font, Brushes.Gray, r.Right - 2 * lineH, r.Bottom - lineH - 1);
 					for (k = 0; k < pNbObj[iRasi]; k++)
 					{
 						pObjRect[iRasi, k] = new Rectangle(r.X + 2, r.Y + 1 + k * lineH, r.Width - 4, lineH);

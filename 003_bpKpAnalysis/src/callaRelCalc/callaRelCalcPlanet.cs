@@ -177,14 +177,15 @@ namespace callaRelCalc
                 double p1 = GetObjPosition(type, id, t1, out retro);
                 if (Crossed(p0, p1, nextPos, isInside))
                 {
+                    // Halves in whole minutes, so t1 ends on the first minute step past the crossing.
                     while ((t1 - t0).TotalMinutes > 1)
                     {
-                        DateTime tm = t0 + TimeSpan.FromTicks((t1 - t0).Ticks / 2);
+                        DateTime tm = t0.AddMinutes(Math.Floor((t1 - t0).TotalMinutes / 2));
                         double pm = GetObjPosition(type, id, tm, out retro);
                         if (Crossed(p0, pm, nextPos, isInside)) { t1 = tm; } else { t0 = tm; p0 = pm; }
                     }
                     flag = 2;
-                    return new DateTime(t1.Year, t1.Month, t1.Day, t1.Hour, t1.Minute, 0);
+                    return t1;
                 }
                 t0 = t1;
                 p0 = p1;
