@@ -232,7 +232,7 @@ namespace evneMex
 			Change("INSERT INTO Place (CountryId, StateId, Name, Latitude, LatDir, Longitude, LongDir, Elevation, ZoneId) " +
 				"VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?)", args);
 			PlaceTextChanged();
-			m_cInfo.Text = "Added " + m_cPlaceEdit.Text;
+			m_cInfo.Text = "Added " + values[0];
 		}
 
 		public void ModifyPlace()
