@@ -1,0 +1,257 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using KpHoraryAnalysis;
+using pelsaVel;
+using zalbeTix;
+using Xunit;
+
+namespace KpHorary.Tests
+{
+    public class FormTests : IDisposable
+    {
+        KpHoraryForm form;
+
+        public FormTests()
+        {
+            TestApp.Folder();
+            form = new KpHoraryForm();
+            form.Show();
+        }
+
+        public void Dispose()
+        {
+            form.Dispose();
+        }
+
+        T C<T>(string name) { return TestApp.Get<T>(form, name); }
+
+        // The button's own handler, as a click runs it on its tab.
+        void Click(string name) { TestApp.Call(form, name + "_Click", null, EventArgs.Empty); }
+
+        [Fact]
+        public void StartsWithListsAndResults()
+        {
+            Assert.Equal("01. Marriage", C<ComboBox>("bpEventName").Text);
+            Assert.Equal(5, C<ComboBox>("bpEventName").Items.Count);
+            Assert.Equal(2, C<ComboBox>("bpEditEventList").Items.Count);
+            Assert.Equal("Chennai", C<TextBox>("bpPlaceName").Text);
+            Assert.Equal("East", C<ComboBox>("bpTzUT").Text);
+            Assert.Equal(7, C<ComboBox>("bpRotate").Items.Count);
+            Assert.Equal(DateTime.Today, C<DateTimePicker>("bpDate").Value.Date);
+            Assert.Contains("Cusp 7: +H 2 7 11", C<RichTextBox>("bpShortHelp").Text);
+            Assert.Contains("sub lord of the 7th cusp", C<RichTextBox>("bpHelpView").Text);
+            Assert.Equal(12, C<DataGridView>("bpResultsSgnfView").RowCount);
+            Assert.Equal(10, C<DataGridView>("bpResultsRPView").RowCount);
+            Assert.Equal(2, C<DataGridView>("bpResultsTabAnalysisAnalysis").RowCount);
+
+            // Another event and another time: the results follow.
+            C<DateTimePicker>("bpDate").Value = new DateTime(2019, 4, 2);
+            C<ComboBox>("bpEventName").SelectedIndex = 1;
+            DataGridView analysis = C<DataGridView>("bpResultsTabAnalysisAnalysis");
+            Assert.Equal(3, analysis.RowCount);
+            Assert.Equal("   X", analysis.Rows[0].Cells[0].Value);
+            Assert.Equal("  VI", analysis.Rows[1].Cells[0].Value);
+            Assert.Equal(2019, C<callaRelCalc.callaRelCalcPlanet>("pChart").chartDateTime.year);
+            Assert.Equal(Color.Red, C<DataGridView>("bpResultsSgnfView").Rows[9].DefaultCellStyle.ForeColor);
+        }
+
+        [Fact]
+        public void PlaceLookupAndCurrentTime()
+        {
+            C<ComboBox>("cState").SelectedIndex = 3;
+            C<TextBox>("cPlace").Text = "Ma";
+            Assert.Equal("Madurai", C<DataGridView>("cDataView").Rows[0].Cells[0].Value);
+            C<DateTimePicker>("bpDate").Value = new DateTime(2001, 1, 1);
+            Click("cCurDateTime");
+            Assert.Equal(DateTime.Today, C<DateTimePicker>("bpDate").Value.Date);
+        }
+
+        static Bitmap Snap(Control c)
+        {
+            Bitmap bmp = new Bitmap(c.Width, c.Height);
+            c.DrawToBitmap(bmp, new Rectangle(0, 0, c.Width, c.Height));
+            return bmp;
+        }
+
+        [Fact]
+        public void ChartStyleRepaintsBothCharts()
+        {
+            Label chart = C<Label>("bpResultsChart"), transit = C<Label>("bpTransitChart");
+            Bitmap south = Snap(chart), southTr = Snap(transit);
+            C<ComboBox>("bpOptionsChartStyle").SelectedIndex = eObject.CHART_STYLE_NORTH;
+            Assert.Equal(eObject.CHART_STYLE_NORTH, C<VedicBaseSettings>("pBaseSettings").chartStyle);
+            Bitmap north = Snap(chart), northTr = Snap(transit);
+            Assert.NotEqual(south.GetPixel(chart.Width / 2, chart.Height / 4), north.GetPixel(chart.Width / 2, chart.Height / 4));
+            Assert.NotEqual(southTr.GetPixel(chart.Width / 2, chart.Height / 4), northTr.GetPixel(chart.Width / 2, chart.Height / 4));
+        }
+
+        [Fact]
+        public void TransitChartFollowsItsDate()
+        {
+            callaRelCalc.callaRelCalcPlanet transit = C<callaRelCalc.callaRelCalcPlanet>("pChartTr");
+            double moon = transit.pPlanetInfo[eObject.P_MO].pos;
+            C<DateTimePicker>("bpEventDate").Value = DateTime.Today.AddDays(10);
+            Assert.Equal(DateTime.Today.AddDays(10).Day, transit.chartDateTime.day);
+            Assert.NotEqual(moon, transit.pPlanetInfo[eObject.P_MO].pos);
+            C<DateTimePicker>("bpEventTime").Value = new DateTime(2000, 1, 1, 3, 4, 0);
+            Assert.Equal(3, transit.chartDateTime.hour);
+        }
+
+        [Fact]
+        public void TransitOptionChain()
+        {
+            CheckBox ju = C<CheckBox>("bpTransitJu"), sun = C<CheckBox>("bpTransitSun"), moon = C<CheckBox>("bpTransitMoon"), lagna = C<CheckBox>("bpTransitLagna");
+            ju.Checked = true;
+            Assert.True(sun.Checked && moon.Checked && lagna.Checked);
+            moon.Checked = false;
+            Assert.False(ju.Checked || sun.Checked);
+            Assert.True(lagna.Checked);
+        }
+
+        [Fact]
+        public void KpNumberRange()
+        {
+            NumericUpDown number = C<NumericUpDown>("bpKphNumber");
+            C<ComboBox>("bpKphMax").SelectedIndex = 1;
+            Assert.Equal(2193, number.Maximum);
+            Assert.Equal(1, number.Minimum);
+            number.Value = 2000;
+            C<ComboBox>("bpKphMax").SelectedIndex = 0;
+            Assert.Equal(249, number.Maximum);
+            Assert.Equal(249, number.Value);
+        }
+
+        [Fact]
+        public void AyanamsaMappingAndSavedSettings()
+        {
+            ComboBox ayan = C<ComboBox>("bpAyanamsaList");
+            VedicBaseSettings settings = C<VedicBaseSettings>("pBaseSettings");
+            int[] expected = { 5, 1, 5, 3, 5 };
+            for (int i = 0; i < expected.Length; i++)
+            {
+                ayan.SelectedIndex = i;
+                Assert.Equal(expected[i], settings.ayanType);
+            }
+            ayan.SelectedIndex = 3;
+            C<ComboBox>("bpOptionsChartStyle").SelectedIndex = 2;
+            Click("bpSaveSettings");
+            VedicBaseSettings loaded = new VedicBaseSettings();
+            Assert.Equal(0, loaded.LoadSettings("Settings/Settings.xml"));
+            Assert.Equal(new[] { 3, 2 }, new[] { loaded.ayanType, loaded.chartStyle });
+            Assert.Equal("Spouse", loaded.GetRelationRotateString(4));
+            Assert.Equal(6, ((sRelationRotate)loaded.pRelationList[4]).rotateId);
+            Assert.Equal(-1, loaded.LoadSettings("Settings/missing.xml"));
+        }
+
+        [Fact]
+        public void PrintWritesPdfAndBitmaps()
+        {
+            C<ComboBox>("bpEventName").SelectedIndex = 1;
+            Click("bpResultsPrint");
+            string pdf = Directory.GetFiles("Reports", "*.pdf").Single();
+            string content = System.Text.Encoding.ASCII.GetString(new iTextSharp.text.pdf.PdfReader(pdf).GetPageContent(1));
+            Assert.Contains("(Analysis: Job)", content);
+            Assert.Contains("(   X)", content);
+            Assert.Contains("(2 6 10 11)", content);
+            Assert.Contains("(Su is the karaka of profession)", content);
+            Assert.Equal(4, Directory.GetFiles("Reports", "*.bmp").Length);
+        }
+
+        [Fact]
+        public void NotesMenuAndPastes()
+        {
+            RichTextBox notes = C<RichTextBox>("bpRtfNotes");
+            notes.Text = "some notes";
+            Clipboard.SetText("clip");
+            notes.Select(0, 4);
+            TestApp.Call(form, "bpNotesPopupMenu_Opening", null, new System.ComponentModel.CancelEventArgs());
+            Assert.True(C<ToolStripMenuItem>("NotesMenuCut").Enabled);
+            Assert.True(C<ToolStripMenuItem>("NotesMenuPaste").Enabled);
+            notes.Select(0, 0);
+            TestApp.Call(form, "bpNotesPopupMenu_Opening", null, new System.ComponentModel.CancelEventArgs());
+            Assert.False(C<ToolStripMenuItem>("NotesMenuCopy").Enabled);
+            Assert.True(C<ToolStripMenuItem>("NotesMenuPasteDTPE").Enabled);
+            C<ToolStripMenuItem>("NotesMenuPasteDTPE").PerformClick();
+            Assert.Contains("Place: Chennai (013:05:00 N, 080:17:00 E)  Event: 01. Marriage", notes.Text);
+            // Mono's clipboard and notes box take no bitmap; the view is still captured under its status line.
+            C<TextBox>("bpCustName").Text = "Ann";
+            C<TextBox>("bpKphQuestion").Text = "When?";
+            C<ToolStripMenuItem>("NotesMenuKphRP").PerformClick();
+            Assert.Equal("Ann    KPH      Question:When?", C<Label>("bpDefStatus").Text);
+        }
+
+        [Fact]
+        public void SaveCustomerData()
+        {
+            C<TextBox>("bpCustName").Text = "Ann";
+            C<RichTextBox>("bpRtfNotes").Text = "asked about marriage";
+            Timer close = new Timer { Interval = 500 };
+            close.Tick += (o, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) if (f != form) f.Close(); };
+            close.Start();
+            Click("bpSaveCustData");
+            close.Stop();
+            string kph = Directory.GetFiles(".", "Ann.kph", SearchOption.AllDirectories).Single();
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            doc.Load(kph);
+            Assert.Equal("Chennai", doc.DocumentElement.GetAttribute("PlaceName"));
+            Assert.Equal("Self", doc.DocumentElement.GetAttribute("Rotate"));
+            Assert.Contains("asked about marriage", File.ReadAllText(Path.ChangeExtension(kph, "rtf")));
+        }
+
+        [Fact]
+        public void EventEditor()
+        {
+            ListBox rules = C<ListBox>("bpEditRulesList");
+            C<ComboBox>("bpEditEventList").SelectedIndex = 1;
+            Click("bpEditEditEvent");
+            Assert.Equal("Success in examination", C<TextBox>("bpEditEventName").Text);
+            Assert.Equal(new object[] { "9:3:4:9:11:3:3:8:10:", "11:3:4:9:11:3:5:10:12:" }, rules.Items.Cast<object>().ToArray());
+            C<ComboBox>("bpEditCusp").SelectedIndex = 6;
+            C<TextBox>("bpEditPosCusp").Text = "2:7:11:";
+            Click("bpEditAddRule");
+            Assert.Equal("7:3:2:7:11:0:", rules.Text);
+            Click("bpEditRuleUp");
+            Assert.Equal(1, rules.SelectedIndex);
+            Click("bpEditRuleDown");
+            Click("bpEditDltRule");
+            Assert.Equal(2, rules.Items.Count);
+
+            C<ComboBox>("bpEditEventList").SelectedIndex = 0;
+            Click("bpEditDeleteEvent");
+            Assert.Equal(4, C<ComboBox>("bpEventName").Items.Count);
+            Click("bpEditSave");
+            CKpHoraryAnalysis store = new CKpHoraryAnalysis("Settings");
+            Assert.Equal(new object[] { "Success in examination" }, store.GetUserEventNamesList().ToArray());
+        }
+    }
+
+    public class EventStoreTests
+    {
+        [Fact]
+        public void StoreListsHelpAndRuleStrings()
+        {
+            TestApp.Folder();
+            CKpHoraryAnalysis store = new CKpHoraryAnalysis("Settings");
+            ArrayList names = store.GetEventNamesList();
+            Assert.Equal(new object[] { "01. Marriage", "02. Job", "03. Recovery from illness", "04. Purchase of a house", "05. Success in examination" }, names.ToArray());
+            Assert.Equal("Settings/rtf/House.rtf", store.GetEventHelpFileName(3));
+            Assert.Equal(new object[] { "Job\n", "Cusp 10: +H 2 6 10 11  -H 1 5 9 12\n", "Cusp 6: +H 2 6 10 11  -H 5 8 12\n",
+                "Remarks: Su is the karaka of profession\n", "Key words: job, service, employment\n" }, store.GetEventHelp(1).ToArray());
+
+            Assert.Equal(new object[] { (byte)2, (byte)6, (byte)11 }, store.GetStringToList("2:6:11").ToArray());
+            Assert.Empty(store.GetStringToList(""));
+            sEventRule rule = new sEventRule { cuspId = 1, posHouseList = store.GetStringToList("2:6:11"), negHouseList = new ArrayList() };
+            Assert.Equal("1:3:2:6:11:0:", store.GetRuleToString(rule));
+
+            bpKphAnalysis.CBpKphAnalysis analysis = new bpKphAnalysis.CBpKphAnalysis();
+            store.SetEventAnalysis(1, analysis);
+            Assert.Equal("Job", analysis.sEventName);
+            Assert.Equal(2, analysis.nObjFixed);
+            Assert.True((bool)analysis.GetCuspsList()[9] && (bool)analysis.GetCuspsList()[5]);
+        }
+    }
+}
