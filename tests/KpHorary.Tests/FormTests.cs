@@ -166,6 +166,10 @@ namespace KpHorary.Tests
         {
             RichTextBox notes = C<RichTextBox>("bpRtfNotes");
             notes.Text = "some notes";
+            Clipboard.Clear();
+            notes.Select(0, 0);
+            TestApp.Call(form, "bpNotesPopupMenu_Opening", null, new System.ComponentModel.CancelEventArgs());
+            Assert.False(C<ToolStripMenuItem>("NotesMenuPaste").Enabled);
             Clipboard.SetText("clip");
             notes.Select(0, 4);
             TestApp.Call(form, "bpNotesPopupMenu_Opening", null, new System.ComponentModel.CancelEventArgs());

@@ -313,8 +313,8 @@ namespace KpHorary
 			// to determine which menu items should be enabled.
 			data = Clipboard.GetDataObject();
 			// Paste is enabled only for text on the clipboard, so a bitmap alone leaves it
-			// disabled.
-			NotesMenuPaste.Enabled = data.GetDataPresent(DataFormats.Text);
+			// disabled. Mono gives no data object for an empty clipboard.
+			NotesMenuPaste.Enabled = data != null && data.GetDataPresent(DataFormats.Text);
 
 			if (bpRtfNotes.SelectionLength == 0)
 			{
