@@ -145,6 +145,8 @@ namespace callaRelCalc
         public unsafe double GetObjPosition(eObjectType type, byte id, DateTime dt, out bool retro)
         {
             double julDay = LocalJulDay(dt);
+            // The sidereal mode is process-wide: another chart may have set another ayanamsa.
+            VedicUtil.VedicSetSidMode(ayanType, 0, 0);
             if (type == eObjectType.OBJECT_TYPE_CUSP)
             {
                 double* cusps = stackalloc double[13];
