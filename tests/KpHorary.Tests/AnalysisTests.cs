@@ -71,6 +71,20 @@ namespace KpHorary.Tests
         }
 
         [Fact]
+        public void RulingPlanetsAspectFromTheirRasi()
+        {
+            // 11 Jan 2022, 8:00 at Chennai, a Tuesday: the ruling planets are Sa Mo Sa (lagna),
+            // Ma Ke Me (Moon) and Ma (day). Ma in Sc aspects Aq, its 4th, where Ju stands; Ju from
+            // Aq aspects no rasi of a ruling planet. Nothing aspects Su in Sg.
+            callaRelCalcPlanet chart = Cast(2022, 1, 11, 8, 0);
+            sRPInfo rp = chart.rpInfo;
+            Assert.Equal(new byte[] { 6, 1, 6, 2, 8, 3, 2 }, new[] { rp.lagnaSnLord, rp.lagnaStLord, rp.lagnaSbLord, rp.moonSnLord, rp.moonStLord, rp.moonSbLord, rp.dayLord });
+            Assert.Equal(new byte[] { 7, 10, 8 }, new[] { chart.pPlanetInfo[eObject.P_MA].rasiId, chart.pPlanetInfo[eObject.P_JU].rasiId, chart.pPlanetInfo[eObject.P_SU].rasiId });
+            Assert.Equal(1, rp.RpAspects[eObject.P_JU]);
+            Assert.Equal(0, rp.RpAspects[eObject.P_SU]);
+        }
+
+        [Fact]
         public void SignificatorLevelsByHand()
         {
             callaRelCalcPlanet chart = Cast(2021, 3, 15, 9, 30);

@@ -29,8 +29,20 @@ namespace KpHorary.Tests
 
         T C<T>(string name) { return TestApp.Get<T>(form, name); }
 
-        // The button's own handler, as a click runs it on its tab.
-        void Click(string name) { TestApp.Call(form, name + "_Click", null, EventArgs.Empty); }
+        // A click on the button, its tab shown.
+        void Click(string name)
+        {
+            Button button = C<Button>(name);
+            ((TabControl)button.Parent.Parent).SelectedTab = (TabPage)button.Parent;
+            button.PerformClick();
+        }
+
+        callaRelCalc.callaRelCalcPlanet TimeChart(callaRelCalc.callaRelCalcPlanet chart)
+        {
+            callaRelCalc.callaRelCalcPlanet time = new callaRelCalc.callaRelCalcPlanet();
+            time.CalcChart(chart.chartDateTime, chart.chartPlace, chart.ayanType);
+            return time;
+        }
 
         [Fact]
         public void StartsWithListsAndResults()
@@ -48,14 +60,14 @@ namespace KpHorary.Tests
             Assert.Equal(10, C<DataGridView>("bpResultsRPView").RowCount);
             Assert.Equal(2, C<DataGridView>("bpResultsTabAnalysisAnalysis").RowCount);
 
-            // Another event and another time: the results follow.
+            // Another time, then another event: the results follow.
             C<DateTimePicker>("bpDate").Value = new DateTime(2019, 4, 2);
+            Assert.Equal(2019, C<callaRelCalc.callaRelCalcPlanet>("pChart").chartDateTime.year);
             C<ComboBox>("bpEventName").SelectedIndex = 1;
             DataGridView analysis = C<DataGridView>("bpResultsTabAnalysisAnalysis");
             Assert.Equal(3, analysis.RowCount);
             Assert.Equal("   X", analysis.Rows[0].Cells[0].Value);
             Assert.Equal("  VI", analysis.Rows[1].Cells[0].Value);
-            Assert.Equal(2019, C<callaRelCalc.callaRelCalcPlanet>("pChart").chartDateTime.year);
             Assert.Equal(Color.Red, C<DataGridView>("bpResultsSgnfView").Rows[9].DefaultCellStyle.ForeColor);
         }
 
@@ -68,6 +80,75 @@ namespace KpHorary.Tests
             C<DateTimePicker>("bpDate").Value = new DateTime(2001, 1, 1);
             Click("cCurDateTime");
             Assert.Equal(DateTime.Today, C<DateTimePicker>("bpDate").Value.Date);
+            Assert.Equal(DateTime.Today.Year, C<callaRelCalc.callaRelCalcPlanet>("pChart").chartDateTime.year);
+        }
+
+        [Fact]
+        public void FoundPlaceBecomesTheQuestionsPlace()
+        {
+            DataGridView found = C<DataGridView>("cDataView");
+            C<ComboBox>("cState").SelectedIndex = 2;
+            C<TextBox>("cPlace").Text = "Pu";
+            found.ClearSelection();
+            found.Rows[0].Selected = true;
+            // With no row left to choose, the place stays.
+            C<TextBox>("cPlace").Text = "";
+            Assert.Equal(new[] { "Pune", "018:31:00", "N", "073:51:00", "E", "05:30", "East" }, new[] { "bpPlaceName", "bpLatitude", "bpLatDir",
+                "bpLongitude", "bpLongDir", "bpTimeZone", "bpTzUT" }.Select(n => C<Control>(n).Text).ToArray());
+            Assert.Equal(18 + 31 / 60.0, C<callaRelCalc.callaRelCalcPlanet>("pChart").chartPlace.dLat, 9);
+        }
+
+        [Fact]
+        public void WithNoDefaultPlaceStartsWithTheFirst()
+        {
+            C<ComboBox>("cStateDB").SelectedIndex = 3;
+            C<ComboBox>("cPlaceListDB").SelectedIndex = 0;
+            Click("cDeletePlaceDB");
+            Assert.Equal("Deleted Chennai", C<Label>("cInfoDB").Text);
+            form.Dispose();
+            form = new KpHoraryForm();
+            Assert.Equal("Coimbatore", C<TextBox>("bpPlaceName").Text);
+            Assert.Equal("011:01:00", C<MaskedTextBox>("bpLatitude").Text);
+        }
+
+        [Fact]
+        public void KpNumberPutsTheLagnaOnItsSub()
+        {
+            callaRelCalc.callaRelCalcPlanet chart = C<callaRelCalc.callaRelCalcPlanet>("pChart");
+            NumericUpDown number = C<NumericUpDown>("bpKphNumber");
+            number.Value = 125;
+            double lagna = callaRelCalc.callaRelCalcPlanet.CreateSubLord249Table()[124];
+            Assert.Equal(new[] { lagna, (lagna + 180) % 360 }, new[] { chart.pCuspInfo[0].pos, chart.pCuspInfo[6].pos });
+            // Planets and ruling planets of the question's time; the other cusps of the first minute
+            // from it when the lagna reaches the sub.
+            callaRelCalc.callaRelCalcPlanet time = TimeChart(chart);
+            Assert.Equal(time.pPlanetInfo.Select(p => p.pos), chart.pPlanetInfo.Select(p => p.pos));
+            Assert.Equal(new[] { time.pCuspInfo[0].rasiLordId, time.pCuspInfo[0].starLordId, time.pCuspInfo[0].subLordId },
+                new[] { chart.rpInfo.lagnaSnLord, chart.rpInfo.lagnaStLord, chart.rpInfo.lagnaSbLord });
+            sDateTime q = chart.chartDateTime;
+            DateTime t = new DateTime(q.year, q.month, q.day, q.hour, q.mnt, q.sec);
+            bool retro;
+            Func<DateTime, double> left = at => (lagna - time.GetObjPosition(eObjectType.OBJECT_TYPE_CUSP, 0, at, out retro) + 360) % 360;
+            while (left(t.AddMinutes(1)) < left(t)) t = t.AddMinutes(1);
+            Assert.Equal(time.GetObjPosition(eObjectType.OBJECT_TYPE_CUSP, 9, t.AddMinutes(1), out retro), chart.pCuspInfo[9].pos, 9);
+            Assert.Equal(brisaRix.DisplayNames.GetPlanetShortName(chart.pCuspInfo[6].subLordId), C<DataGridView>("bpResultsTabAnalysisAnalysis").Rows[0].Cells[1].Value);
+
+            C<ComboBox>("bpKphMax").SelectedIndex = 1;
+            number.Value = 2000;
+            Assert.Equal(callaRelCalc.callaRelCalcPlanet.CreateSubLord2193Table()[1999], chart.pCuspInfo[0].pos);
+        }
+
+        [Fact]
+        public void NumberZeroIsTheTimeChart()
+        {
+            form.Dispose();
+            File.WriteAllText("Settings/Settings.xml", File.ReadAllText("Settings/Settings.xml").Replace("TimeChart=\"False\"", "TimeChart=\"True\""));
+            form = new KpHoraryForm();
+            NumericUpDown number = C<NumericUpDown>("bpKphNumber");
+            number.Value = 5;
+            number.Value = 0;
+            callaRelCalc.callaRelCalcPlanet chart = C<callaRelCalc.callaRelCalcPlanet>("pChart");
+            Assert.Equal(TimeChart(chart).pCuspInfo.Select(c => c.pos), chart.pCuspInfo.Select(c => c.pos));
         }
 
         static Bitmap Snap(Control c)
@@ -135,6 +216,7 @@ namespace KpHorary.Tests
             {
                 ayan.SelectedIndex = i;
                 Assert.Equal(expected[i], settings.ayanType);
+                Assert.Equal(expected[i], C<callaRelCalc.callaRelCalcPlanet>("pChart").ayanType);
             }
             ayan.SelectedIndex = 3;
             C<ComboBox>("bpOptionsChartStyle").SelectedIndex = 2;
@@ -221,6 +303,15 @@ namespace KpHorary.Tests
             Click("bpEditRuleUp");
             Assert.Equal(1, rules.SelectedIndex);
             Click("bpEditRuleDown");
+            Click("bpEditRuleUp");
+            C<TextBox>("bpEditRemarks").Text = "Ju helps";
+            Click("bpEditSave");
+            CKpHoraryAnalysis store = new CKpHoraryAnalysis("Settings");
+            sEventInfo saved = (sEventInfo)store.GetUserEvent(1);
+            Assert.Equal(rules.Items.Cast<object>(), saved.ruleList.Select(r => store.GetRuleToString(r)));
+            Assert.Equal(new object[] { "Ju helps", (byte)3 }, new object[] { saved.Remarks, saved.eventKarakesh });
+            C<ComboBox>("bpEventName").SelectedIndex = 4;
+            Assert.Contains("Cusp 7: +H 2 7 11  -H \n", C<RichTextBox>("bpShortHelp").Text);
             Click("bpEditDltRule");
             Assert.Equal(2, rules.Items.Count);
 
@@ -228,7 +319,7 @@ namespace KpHorary.Tests
             Click("bpEditDeleteEvent");
             Assert.Equal(4, C<ComboBox>("bpEventName").Items.Count);
             Click("bpEditSave");
-            CKpHoraryAnalysis store = new CKpHoraryAnalysis("Settings");
+            store = new CKpHoraryAnalysis("Settings");
             Assert.Equal(new object[] { "Success in examination" }, store.GetUserEventNamesList().ToArray());
         }
     }

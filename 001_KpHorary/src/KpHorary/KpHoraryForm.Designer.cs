@@ -155,6 +155,8 @@ namespace KpHorary
 			cPlace.TextChanged += cPlace_TextChanged;
 			cInfo = Put(data, new Label(), 480, 138, 200, 18);
 			cDataView = Grid(data, 10, 165, 630, 130);
+			cDataView.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+			cDataView.SelectionChanged += bpDataPlaceList_SelectedIndexChanged;
 			bpShortHelp = Put(data, new RichTextBox(), 10, 305, 630, 100);
 			bpHelpView = Put(data, new RichTextBox(), 10, 415, 970, 240);
 

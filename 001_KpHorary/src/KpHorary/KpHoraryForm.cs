@@ -75,14 +75,7 @@ namespace KpHorary
 			bpAyanamsaList.SelectedIndex = pBaseSettings.ayanType;
 			bpKphMax.SelectedIndex = 0;
 
-			sPlaceDesc place = pGetPlace.GetDefaultPlace();
-			bpPlaceName.Text = place.sName;
-			bpLatitude.Text = place.sLat;
-			bpLatDir.SelectedIndex = (place.latDir == "S") ? 1 : 0;
-			bpLongitude.Text = place.sLong;
-			bpLongDir.SelectedIndex = (place.longDir == "W") ? 1 : 0;
-			bpTimeZone.Value = new DateTime(2000, 1, 1, place.tzHour, place.tzMnt, 0);
-			bpTzUT.SelectedIndex = (place.tzDir == 0) ? 0 : 1;
+			SetDataPlace(pGetPlace.GetDefaultPlace());
 
 			DateTime now = DateTime.Now;
 			bpDate.Value = now;
@@ -91,6 +84,21 @@ namespace KpHorary
 			bpEventTime.Value = now;
 			UpdateEventList();
 			UpdateTransitChart();
+
+			// From here on, every change of the Data tab's date, time, place, KP number or the
+			// ayanamsa casts the horary chart again, once both coordinates are whole.
+			EventHandler recast = delegate { if (bpLatitude.MaskCompleted && bpLongitude.MaskCompleted) UpdateHoraryChart(); };
+			bpDate.ValueChanged += recast;
+			bpTime.ValueChanged += recast;
+			bpTimeZone.ValueChanged += recast;
+			bpKphNumber.ValueChanged += recast;
+			bpPlaceName.TextChanged += recast;
+			bpLatitude.TextChanged += recast;
+			bpLongitude.TextChanged += recast;
+			foreach (ComboBox c in new ComboBox[] { bpLatDir, bpLongDir, bpTzUT, bpKphMax, bpAyanamsaList })
+			{
+				c.SelectedIndexChanged += recast;
+			}
 		}
 
 		private void DisposeComponents()
@@ -107,6 +115,17 @@ namespace KpHorary
 			pChartSITr.Dispose();
 			pChartNITr.Dispose();
 			pBaseSettings.Dispose();
+		}
+
+		private void SetDataPlace(sPlaceDesc place)
+		{
+			bpPlaceName.Text = place.sName;
+			bpLatitude.Text = place.sLat;
+			bpLatDir.SelectedIndex = (place.latDir == "S") ? 1 : 0;
+			bpLongitude.Text = place.sLong;
+			bpLongDir.SelectedIndex = (place.longDir == "W") ? 1 : 0;
+			bpTimeZone.Value = new DateTime(2000, 1, 1, place.tzHour, place.tzMnt, 0);
+			bpTzUT.SelectedIndex = (place.tzDir == 0) ? 0 : 1;
 		}
 
 		// The Data tab's place; bpTzUT index 0 is west of Greenwich.
@@ -129,8 +148,10 @@ namespace KpHorary
 		/// </summary>
 		private void UpdateHoraryChart()
 		{
-			int i;
-			pChart.CalcChart(GetDateTime(bpDate.Value, bpTime.Value), GetDataPlace(), pBaseSettings.ayanType);
+			int i, number = (int)bpKphNumber.Value;
+			// KP number N >= 1 puts the lagna on entry N-1 of the chosen table; 0 is the time chart.
+			double[] table = (bpKphMax.SelectedIndex == 1) ? callaRelCalcPlanet.CreateSubLord2193Table() : callaRelCalcPlanet.CreateSubLord249Table();
+			pChart.CalcChart(GetDateTime(bpDate.Value, bpTime.Value), GetDataPlace(), pBaseSettings.ayanType, (number > 0) ? table[number - 1] : -1);
 			pChartSI.SetChart(pChart);
 			pChartNI.SetChart(pChart);
 			bpResultsChart.Refresh();
@@ -251,7 +272,10 @@ namespace KpHorary
 		private void bpDataPlaceList_SelectedIndexChanged(object sender,
 			EventArgs e)
 		{
-
+			if (cDataView.SelectedRows.Count > 0)
+			{
+				SetDataPlace(pGetPlace.GetSelectedPlace());
+			}
 		}
 
 		private void kpOptionsChartStyle_SelectedIndexChanged(
@@ -1086,7 +1110,10 @@ namespace KpHorary
 
 		private void bpEditSave_Click(object sender, EventArgs e)
 		{
+			pKpHoraryAnalysis.SetUserEvent(bpEditEventName.Text, new ArrayList(bpEditRulesList.Items), bpEditRemarks.Text,
+				bpEditKeyWords.Text, bpEditHelpFile.Text);
 			pKpHoraryAnalysis.SaveUserEvents();
+			UpdateEventList();
 		}
 
 		private void bpEditRuleUp_Click(object sender, EventArgs e)

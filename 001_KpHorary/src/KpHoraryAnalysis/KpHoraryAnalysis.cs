@@ -151,6 +151,38 @@ namespace KpHoraryAnalysis
             return str;
         }
 
+        /// <summary>
+        /// Gives the user event of that name the editor's rules (strings in its format), remarks,
+        /// key words and help file; its karaka stays. With no user event of that name, nothing changes.
+        /// </summary>
+        public void SetUserEvent(string name, ArrayList ruleStrings, string remarks, string keyWords, string helpFile)
+        {
+            for (int i = 0; i < userEventList.Count; i++)
+            {
+                sEventInfo info = (sEventInfo)userEventList[i];
+                if (info.eventName != name)
+                {
+                    continue;
+                }
+                info.nRules = (byte)ruleStrings.Count;
+                info.ruleList = new ValueType[ruleStrings.Count];
+                for (int r = 0; r < ruleStrings.Count; r++)
+                {
+                    ArrayList values = GetStringToList((string)ruleStrings[r]);
+                    byte nPos = (byte)values[1];
+                    sEventRule rule = new sEventRule();
+                    rule.cuspId = (byte)values[0];
+                    rule.posHouseList = values.GetRange(2, nPos);
+                    rule.negHouseList = values.GetRange(3 + nPos, (byte)values[2 + nPos]);
+                    info.ruleList[r] = rule;
+                }
+                info.Remarks = remarks;
+                info.keyWords = keyWords;
+                info.helpFileName = helpFile;
+                userEventList[i] = info;
+            }
+        }
+
         public void DeleteUserEvent(int i)
         {
             userEventList.RemoveAt(i);

@@ -68,17 +68,14 @@ namespace evneMex
 					m_cCountry.Items.Add(new string(Module1.TableGetStringField(&table, 1, null)));
 				}
 
+				// The default place, or the first place when none is marked default.
 				Module1.TableQuery(db, "SELECT Place.Name, Latitude, LatDir, Longitude, LongDir, Hours, Minutes, East " +
-					"FROM Place JOIN TimeZone USING (ZoneId) WHERE IsDefault = 1", &table);
+					"FROM Place JOIN TimeZone USING (ZoneId) ORDER BY IsDefault DESC, PlaceId LIMIT 1", &table);
 				if (Module1.TableRowCount(&table) > 0)
 				{
-					string sLat = new string(Module1.TableGetStringField(&table, 1, null));
-					string sLong = new string(Module1.TableGetStringField(&table, 3, null));
-					sDegMntSec lat = VedicUtil.StringToDMS(sLat, false);
-					sDegMntSec lng = VedicUtil.StringToDMS(sLong, false);
-					pDefaultPlace = new sPlaceDesc(new string(Module1.TableGetStringField(&table, 0, null)),
-						sLat, lat.deg, lat.mnt, lat.sec, new string(Module1.TableGetStringField(&table, 2, null)),
-						sLong, lng.deg, lng.mnt, lng.sec, new string(Module1.TableGetStringField(&table, 4, null)),
+					pDefaultPlace = NewPlace(new string(Module1.TableGetStringField(&table, 0, null)),
+						new string(Module1.TableGetStringField(&table, 1, null)), new string(Module1.TableGetStringField(&table, 2, null)),
+						new string(Module1.TableGetStringField(&table, 3, null)), new string(Module1.TableGetStringField(&table, 4, null)),
 						Module1.TableGetIntField(&table, 5, 0), Module1.TableGetIntField(&table, 6, 0), Module1.TableGetIntField(&table, 7, 0));
 				}
 			}
@@ -149,17 +146,18 @@ namespace evneMex
 			ArrayList rows;
 			try
 			{
-				rows = Module1.Select(db, "SELECT Place.Name, Latitude || ' ' || LatDir, Longitude || ' ' || LongDir, TimeZone.Name " +
-					"FROM Place JOIN TimeZone USING (ZoneId) WHERE CountryId = ? AND StateId = ? AND Place.Name LIKE ? || '%' ORDER BY Place.Name",
+				rows = Module1.Select(db, "SELECT Place.Name, Latitude || ' ' || LatDir, Longitude || ' ' || LongDir, TimeZone.Name, " +
+					"Latitude, LatDir, Longitude, LongDir, Hours, Minutes, East FROM Place JOIN TimeZone USING (ZoneId) WHERE CountryId = ? AND StateId = ? AND Place.Name LIKE ? || '%' ORDER BY Place.Name",
 					countryIdList[m_cCountry.SelectedIndex], stateIdList[m_cState.SelectedIndex], m_cPlace.Text);
 			}
 			finally
 			{
 				Module1.sqlite3_close(db);
 			}
+			placeRows = rows;
 			foreach (string[] row in rows)
 			{
-				m_cDataView.Rows.Add(row);
+				m_cDataView.Rows.Add(row[0], row[1], row[2], row[3]);
 			}
 			m_cInfo.Text = rows.Count + " places found";
 			return rows.Count;
@@ -170,6 +168,22 @@ namespace evneMex
 			// A new state makes the typed place stale, so it is cleared. Always returns 0.
 			this.m_cPlace.Text = "";
 			return 0;
+		}
+
+		/// <summary>
+		/// The place of the found places' chosen row, in the form GetDefaultPlace gives.
+		/// </summary>
+		public sPlaceDesc GetSelectedPlace()
+		{
+			string[] row = (string[])placeRows[m_cDataView.SelectedRows[0].Index];
+			return NewPlace(row[0], row[4], row[5], row[6], row[7], Convert.ToInt32(row[8]), Convert.ToInt32(row[9]), Convert.ToInt32(row[10]));
+		}
+
+		static sPlaceDesc NewPlace(string name, string sLat, string latDir, string sLong, string longDir, int tzHour, int tzMnt, int east)
+		{
+			sDegMntSec lat = VedicUtil.StringToDMS(sLat, false);
+			sDegMntSec lng = VedicUtil.StringToDMS(sLong, false);
+			return new sPlaceDesc(name, sLat, lat.deg, lat.mnt, lat.sec, latDir, sLong, lng.deg, lng.mnt, lng.sec, longDir, tzHour, tzMnt, east);
 		}
 
 		public sPlaceDesc GetDefaultPlace()
@@ -190,5 +204,6 @@ namespace evneMex
 		sPlaceDesc pDefaultPlace;
 		ArrayList countryIdList;
 		ArrayList stateIdList;
+		ArrayList placeRows;
 	}
 }

@@ -99,11 +99,6 @@ namespace callaRelCalc
             subSubLord = DASA_LORDS[(subIdx + ss) % 9];
         }
 
-        public static byte GetRasiLord(int rasiId)
-        {
-            return RASI_LORDS[rasiId];
-        }
-
         /// <summary>
         /// True when a planet in rasi fromRasi aspects rasi toRasi: all aspect the 7th, Ma also the
         /// 4th and 8th, Ju the 5th and 9th, Sa the 3rd and 10th.
@@ -204,9 +199,12 @@ namespace callaRelCalc
         }
 
         /// <summary>
-        /// Casts the chart for a local date-time at a place with the given ayanamsa type.
+        /// Casts the chart for a local date-time at a place with the given ayanamsa type. A KP
+        /// number's lagna (its sub's start, 0 or more) puts cusp 1 there and cusp 7 opposite, the
+        /// other cusps those of the first minute from dt on when the lagna reaches it; a negative
+        /// one casts the time chart.
         /// </summary>
-        public unsafe void CalcChart(sDateTime dt, sPlaceDesc place, int ayan)
+        public unsafe void CalcChart(sDateTime dt, sPlaceDesc place, int ayan, double kpLagna = -1)
         {
             int i, h, p;
             byte nPl = eObject.NB_PLANETS, nCusps = eObject.NB_CUSPS, nBase = eObject.NB_PLANETS_BASE;
@@ -218,6 +216,20 @@ namespace callaRelCalc
 
             double* cusps = stackalloc double[13];
             CalcCusps(julDayUT, cusps);
+            double lagna = cusps[1];
+            if (kpLagna >= 0)
+            {
+                bool retro = false;
+                byte flag = 1;
+                DateTime t = new DateTime(dt.year, dt.month, dt.day, dt.hour, dt.mnt, dt.sec), end = t.AddDays(1);
+                while (flag == 1)
+                {
+                    t = FindCrossing(eObjectType.OBJECT_TYPE_CUSP, eObject.CUSP1, t, end, kpLagna, (n, lo, hi) => lo <= n && n <= hi, ref retro, ref flag);
+                }
+                CalcCusps(LocalJulDay(t), cusps);
+                cusps[1] = kpLagna;
+                cusps[7] = (kpLagna + 180.0) % 360.0;
+            }
             pCuspInfo = new sCuspInfo[nCusps];
             for (h = 0; h < nCusps; h++)
             {
@@ -297,7 +309,7 @@ namespace callaRelCalc
                 }
                 pObjInfo[i] = o;
             }
-            CalcRPInfo(dt);
+            CalcRPInfo(dt, lagna);
         }
 
         static readonly double[] SUB_LORD_249 = CreateSubLord249Table();
@@ -310,15 +322,15 @@ namespace callaRelCalc
             return k;
         }
 
-        void CalcRPInfo(sDateTime dt)
+        // The ruling planets of the question's moment: the lagna rising then, the Moon, the day lord.
+        void CalcRPInfo(sDateTime dt, double lagna)
         {
             int p, q, nPl = eObject.NB_PLANETS;
+            byte starId, subId, subSubLord;
             sRPInfo rp = new sRPInfo();
-            sCuspInfo lagna = pCuspInfo[eObject.CUSP1];
             sPlanetInfo moon = pPlanetInfo[eObject.P_MO];
-            rp.lagnaSnLord = lagna.rasiLordId;
-            rp.lagnaStLord = lagna.starLordId;
-            rp.lagnaSbLord = lagna.subLordId;
+            rp.lagnaSnLord = RASI_LORDS[(int)(lagna / 30.0)];
+            GetLords(lagna, out starId, out rp.lagnaStLord, out subId, out rp.lagnaSbLord, out subSubLord);
             rp.moonSnLord = moon.rasiLordId;
             rp.moonStLord = moon.starLordId;
             rp.moonSbLord = moon.subLordId;
@@ -351,7 +363,7 @@ namespace callaRelCalc
                 foreach (byte r in rpLords)
                 {
                     q = pPlanetInfo[r].rasiId;
-                    if (r != p && (pl.rasiId == q || Aspects(p, pl.rasiId, q))) rp.RpAspects[p] = 1;
+                    if (r != p && (pl.rasiId == q || Aspects(r, q, pl.rasiId))) rp.RpAspects[p] = 1;
                 }
             }
             rpInfo = rp;
