@@ -243,6 +243,14 @@ namespace KpHorary.Tests
             Assert.Equal(4, Directory.GetFiles("Reports", "*.bmp").Length);
         }
 
+        // The notes' pop-up menu opened over the shown notes, then closed.
+        void OpenMenu(RichTextBox notes)
+        {
+            ((TabControl)notes.Parent.Parent).SelectedTab = (TabPage)notes.Parent;
+            notes.ContextMenuStrip.Show(notes, Point.Empty);
+            notes.ContextMenuStrip.Close();
+        }
+
         [Fact]
         public void NotesMenuAndPastes()
         {
@@ -250,15 +258,15 @@ namespace KpHorary.Tests
             notes.Text = "some notes";
             Clipboard.Clear();
             notes.Select(0, 0);
-            TestApp.Call(form, "bpNotesPopupMenu_Opening", null, new System.ComponentModel.CancelEventArgs());
+            OpenMenu(notes);
             Assert.False(C<ToolStripMenuItem>("NotesMenuPaste").Enabled);
             Clipboard.SetText("clip");
             notes.Select(0, 4);
-            TestApp.Call(form, "bpNotesPopupMenu_Opening", null, new System.ComponentModel.CancelEventArgs());
+            OpenMenu(notes);
             Assert.True(C<ToolStripMenuItem>("NotesMenuCut").Enabled);
             Assert.True(C<ToolStripMenuItem>("NotesMenuPaste").Enabled);
             notes.Select(0, 0);
-            TestApp.Call(form, "bpNotesPopupMenu_Opening", null, new System.ComponentModel.CancelEventArgs());
+            OpenMenu(notes);
             Assert.False(C<ToolStripMenuItem>("NotesMenuCopy").Enabled);
             Assert.True(C<ToolStripMenuItem>("NotesMenuPasteDTPE").Enabled);
             C<ToolStripMenuItem>("NotesMenuPasteDTPE").PerformClick();

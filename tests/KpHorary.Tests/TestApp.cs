@@ -34,10 +34,5 @@ namespace KpHorary.Tests
         {
             return (T)obj.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(obj);
         }
-
-        public static void Call(object obj, string name, params object[] args)
-        {
-            obj.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(obj, args);
-        }
     }
 }
