@@ -129,7 +129,7 @@ class PrintHoraryMain
 
     pTable.TotalWidth = wdtChart;
 	  // write the table to an absolute position
-    pTable.WriteSelectedRows(0, -1, pDoc.Left, hgtChart+yChart-12, grx);
+    pTable.WriteSelectedRows(0, -1, xChart, hgtChart+yChart-12, grx);
     grx.Stroke(); // need this
   }
 }

@@ -37,7 +37,17 @@ namespace KpHorary.Tests
             button.PerformClick();
         }
 
-        callaRelCalc.callaRelCalcPlanet TimeChart(callaRelCalc.callaRelCalcPlanet chart)
+        // A click on the button, the file dialog that it opens answered with its accept button or closed.
+        void ClickThroughDialog(string name, bool accept)
+        {
+            Timer answer = new Timer { Interval = 500 };
+            answer.Tick += (o, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) if (f != form) { if (accept) ((Button)f.AcceptButton).PerformClick(); else f.Close(); } };
+            answer.Start();
+            Click(name);
+            answer.Stop();
+        }
+
+                callaRelCalc.callaRelCalcPlanet TimeChart(callaRelCalc.callaRelCalcPlanet chart)
         {
             callaRelCalc.callaRelCalcPlanet time = new callaRelCalc.callaRelCalcPlanet();
             time.CalcChart(chart.chartDateTime, chart.chartPlace, chart.ayanType);
@@ -283,17 +293,18 @@ namespace KpHorary.Tests
         {
             C<TextBox>("bpCustName").Text = "Ann";
             C<RichTextBox>("bpRtfNotes").Text = "asked about marriage";
-            Timer close = new Timer { Interval = 500 };
-            close.Tick += (o, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) if (f != form) f.Close(); };
-            close.Start();
-            Click("bpSaveCustData");
-            close.Stop();
-            string kph = Directory.GetFiles(".", "Ann.kph", SearchOption.AllDirectories).Single();
+            ClickThroughDialog("bpSaveCustData", true);
+            string kph = C<SaveFileDialog>("bpSaveFileDlg").FileName;
             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
             doc.Load(kph);
             Assert.Equal("Chennai", doc.DocumentElement.GetAttribute("PlaceName"));
             Assert.Equal("Self", doc.DocumentElement.GetAttribute("Rotate"));
             Assert.Contains("asked about marriage", File.ReadAllText(Path.ChangeExtension(kph, "rtf")));
+
+            // A cancelled dialog writes nothing.
+            C<TextBox>("bpCustName").Text = "Bob";
+            ClickThroughDialog("bpSaveCustData", false);
+            Assert.False(File.Exists(C<SaveFileDialog>("bpSaveFileDlg").FileName));
         }
 
         [Fact]
@@ -304,6 +315,14 @@ namespace KpHorary.Tests
             Click("bpEditEditEvent");
             Assert.Equal("Success in examination", C<TextBox>("bpEditEventName").Text);
             Assert.Equal(new object[] { "9:3:4:9:11:3:3:8:10:", "11:3:4:9:11:3:5:10:12:" }, rules.Items.Cast<object>().ToArray());
+            // With no rule selected, Delete rule, Up and Down leave the rules as they are.
+            Click("bpEditDltRule");
+            Click("bpEditRuleUp");
+            Click("bpEditRuleDown");
+            Assert.Equal(2, rules.Items.Count);
+            // A cancelled browse keeps the help file.
+            ClickThroughDialog("bpEditHelpFileBrowse", false);
+            Assert.Equal("Examination.rtf", C<TextBox>("bpEditHelpFile").Text);
             C<ComboBox>("bpEditCusp").SelectedIndex = 6;
             C<TextBox>("bpEditPosCusp").Text = "2:7:11:";
             Click("bpEditAddRule");
@@ -329,6 +348,12 @@ namespace KpHorary.Tests
             Click("bpEditSave");
             store = new CKpHoraryAnalysis("Settings");
             Assert.Equal(new object[] { "Success in examination" }, store.GetUserEventNamesList().ToArray());
+
+            // With no user event left, Edit and Delete change nothing.
+            Click("bpEditDeleteEvent");
+            Click("bpEditDeleteEvent");
+            Click("bpEditEditEvent");
+            Assert.Empty(C<ComboBox>("bpEditEventList").Items);
         }
     }
 

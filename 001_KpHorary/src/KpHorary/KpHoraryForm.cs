@@ -403,6 +403,7 @@ namespace KpHorary
 				ctrl.ClientSize.Height);
 
 			ctrl.DrawToBitmap(bmp, rect2);
+			grfx.Dispose();
 			// This replaces whatever the user had on the clipboard with the bitmap.
 			Clipboard.Clear();
 			Clipboard.SetDataObject(bmp);
@@ -460,6 +461,7 @@ namespace KpHorary
 			ctrl.DrawToBitmap(bmp, rect2);
 			// Restores the on-screen size right after drawing, before any clipboard work.
 			ctrl.Size = sizeOrg;
+			grfx.Dispose();
 
 			Clipboard.Clear();
 			Clipboard.SetDataObject(bmp);
@@ -514,7 +516,10 @@ namespace KpHorary
 			bpSaveFileDlg.FileName = bpCustName.Text + ".kph";
 			bpSaveFileDlg.InitialDirectory = Application.StartupPath +
 				"\\Data";
-			bpSaveFileDlg.ShowDialog();
+			if (bpSaveFileDlg.ShowDialog() != DialogResult.OK)
+			{
+				return;
+			}
 			fName = bpSaveFileDlg.FileName;
 
 			writer = new XmlTextWriter(fName, null);
@@ -819,6 +824,8 @@ namespace KpHorary
 			// "Reports/AnnHoraryChart_si.bmp", replaced on each print.
 			imageName = "Reports/" + bpCustName.Text + viewName + ".bmp";
 			bmp.Save(imageName, System.Drawing.Imaging.ImageFormat.Bmp);
+			bmp.Dispose();
+			grfx.Dispose();
 		}
 
 		private void SaveGridViewAsBitmap(DataGridView ctrl, string typeName,
@@ -870,6 +877,8 @@ namespace KpHorary
 
 			imageName = "Reports/" + bpCustName.Text + viewName + ".bmp";
 			bmp.Save(imageName, System.Drawing.Imaging.ImageFormat.Bmp);
+			bmp.Dispose();
+			grfx.Dispose();
 		}
 
 		private void bpEventName_SelectedIndexChanged(
@@ -1041,6 +1050,10 @@ namespace KpHorary
 			int			i;
 
 			i = bpEditRulesList.SelectedIndex;
+			if (i < 0)
+			{
+				return;
+			}
 			bpEditRulesList.Items.RemoveAt(i);
 			if (bpEditRulesList.Items.Count > 0)
 			{
@@ -1057,7 +1070,10 @@ namespace KpHorary
 			bpOpenFileDlg.FileName = "*.rtf";
 			bpOpenFileDlg.InitialDirectory = Application.StartupPath +
 				"\\Settings\\rtf";
-			bpOpenFileDlg.ShowDialog();
+			if (bpOpenFileDlg.ShowDialog() != DialogResult.OK)
+			{
+				return;
+			}
 			str = bpOpenFileDlg.SafeFileName;
 			// SafeFileName holds only the name, without its folder, and the text is set only when
 			// it is non-empty.
@@ -1078,6 +1094,10 @@ namespace KpHorary
 			thisRule = null;
 			ruleStr = null;
 			i = bpEditEventList.SelectedIndex;
+			if (i < 0)
+			{
+				return;
+			}
 			evt = (sEventInfo)pKpHoraryAnalysis.GetUserEvent(i);
 			bpEditEventName.Text = evt.eventName;
 			bpEditCusp.SelectedIndex = -1;
@@ -1102,6 +1122,10 @@ namespace KpHorary
 			int	i;
 
 			i = bpEditEventList.SelectedIndex;
+			if (i < 0)
+			{
+				return;
+			}
 			pKpHoraryAnalysis.DeleteUserEvent(i);
 			// UpdateEventList then clears and rebuilds both event lists from the analysis object.
 			bpEditEventList.Items.RemoveAt(i);
@@ -1127,8 +1151,9 @@ namespace KpHorary
 				return;
 			}
 			i = bpEditRulesList.SelectedIndex;
-			// The top rule cannot move up; the guard above skips lists with fewer than two rules.
-			if (i == 0)
+			// The top rule cannot move up, nor can a rule when none is selected; the guard above
+			// skips lists with fewer than two rules.
+			if (i <= 0)
 			{
 				return;
 			}
@@ -1149,8 +1174,8 @@ namespace KpHorary
 				return;
 			}
 			i = bpEditRulesList.SelectedIndex;
-			// The last rule cannot move down.
-			if (i == (bpEditRulesList.Items.Count - 1))
+			// The last rule cannot move down, nor can a rule when none is selected.
+			if (i < 0 || i == (bpEditRulesList.Items.Count - 1))
 			{
 				return;
 			}
