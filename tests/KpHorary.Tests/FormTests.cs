@@ -47,7 +47,7 @@ namespace KpHorary.Tests
             answer.Stop();
         }
 
-                callaRelCalc.callaRelCalcPlanet TimeChart(callaRelCalc.callaRelCalcPlanet chart)
+        callaRelCalc.callaRelCalcPlanet TimeChart(callaRelCalc.callaRelCalcPlanet chart)
         {
             callaRelCalc.callaRelCalcPlanet time = new callaRelCalc.callaRelCalcPlanet();
             time.CalcChart(chart.chartDateTime, chart.chartPlace, chart.ayanType);
